@@ -1,0 +1,6 @@
+namespace WcfSolvalioLibrary.ordersubmit
+{
+    public class ItemListObject
+    {
+    }
+}

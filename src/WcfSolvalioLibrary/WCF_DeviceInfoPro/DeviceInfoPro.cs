@@ -1,0 +1,84 @@
+using System;
+using System.Data;
+using Encryption.Keys;
+using WcfSolvalioLibrary.solution;
+using WcfSolvalioLibrary.order;
+using WcfSolvalioLibrary.map;
+using WcfSolvalioLibrary.distict;
+using System.Web.Script.Serialization;
+
+namespace WcfSolvalioLibrary.order
+{    
+    public class DeviceInfoPro
+    {
+        public Result GetDeviceInfo(string Pin)
+        {
+            Result rlt;
+            rlt = new Result();
+
+            if (string.IsNullOrEmpty(Pin))
+            {
+                rlt.Title = "Error";
+                rlt.Detail.Add("The Pin is null or empty.");
+                return rlt;
+            }
+            
+            DataSql sql;
+            sql = new DataSql();
+            string cmd;
+            cmd = sql.GetDeviceInfoSql(Pin);
+            
+            // To get data
+            DataProMs ms;
+            ms = new DataProMs();
+            DataTable dt;
+            string err;
+            err = ms.GetData("Driver={SQL Server};Server=data-server.example;Database=Brims;UID=sa;PWD=<password>;", cmd, out dt);
+            if (err != null)
+            {
+                rlt.Title = "Error";
+                rlt.Detail.Add("The DB operation error.");
+                return rlt;   
+            }
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                rlt.Title = "Error";
+                rlt.Detail.Add("Pin is not existing in system.");
+                return rlt;
+            }
+            // Organize data
+            DeviceInfoObj obj;
+            
+            obj = GetObj(dt);
+          
+            string query_info;
+            query_info = GetDeviceInfo(obj);
+
+            rlt.Title = "OK";
+            rlt.Detail.Add(query_info);
+            return rlt;
+        }
+
+        private DeviceInfoObj GetObj(DataTable dt)
+        {
+            DeviceInfoObj obj;
+            obj = new DeviceInfoObj();
+            DataRow row;
+            row = dt.Rows[0];
+            obj.cid = row["Cust_ID"].ToString().TrimEnd();
+            obj.cname = row["Cust_Name"].ToString().TrimEnd();
+            obj.cprolen = row["Cust_Pro_Len"].ToString().TrimEnd();
+            obj.assetid = row["Asset_ID"].ToString().TrimEnd();
+            obj.bbid = row["Asset_BBID"].ToString().TrimEnd();
+            return obj;
+        }
+        private string GetDeviceInfo(DeviceInfoObj obj)
+        {
+            JavaScriptSerializer js;
+            js = new JavaScriptSerializer();
+            string str;
+            str = js.Serialize(obj);
+            return str;
+        }
+    }
+}

@@ -1,0 +1,547 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace WcfSolvalioLibrary
+{
+    public class Process
+    {
+        public Result CheckUserAndProExist(string cellno, string prono, out BasicUserInfo userObj)
+        {
+            int cnt = 0;
+            DataProMs db = new DataProMs();
+            userObj = null;
+            List<string> retList = db.CheckUserAndProExist(cellno, prono, out userObj, out cnt);
+            Result rss;
+            if (retList.Count > 0)
+            {
+                rss = new Result();
+                rss.Title = "Error";
+                foreach(string mErr in retList)
+                rss.Detail.Add(mErr);
+                return rss;
+            }
+            if (userObj == null)
+            {
+                rss = new Result();
+                rss.Title = "Error";
+                rss.Detail.Add("Permission Denied.");
+                return rss;
+            }
+            if (cnt > 0)
+            {
+                rss = new Result();
+                rss.Title = "Error";
+                rss.Detail.Add("Pro# is submitted.");
+                return rss;
+            }
+            return null;
+        }
+
+        public Result CheckUser(string cellno, out BasicUserInfo userObj)
+        {
+            string mErr = null;
+            DataProMs db = new DataProMs();
+            userObj = null;
+            mErr = db.GetUserInfo(cellno, out userObj);
+            Result rss;
+            if (mErr != null)
+            {
+                rss = new Result();
+                rss.Title = "Error";
+                rss.Detail.Add(mErr);
+                return rss;
+            }
+            if (userObj == null)
+            {
+                rss = new Result();
+                rss.Title = "Error";
+                rss.Detail.Add("Permission Denied.");
+                return rss;
+            }
+            return null;
+        }
+
+        public Result GetDeviceInfo(string Pin)
+        {
+            WcfSolvalioLibrary.order.DeviceInfoPro dPro = new WcfSolvalioLibrary.order.DeviceInfoPro();
+            Result rss = dPro.GetDeviceInfo(Pin);
+
+            return rss;
+        }
+
+        public Result GetOrdExtrSvcItem(string Pin)
+        {
+            WcfSolvalioLibrary.order.OrdExtrSvcItemProcess dPro = new WcfSolvalioLibrary.order.OrdExtrSvcItemProcess();
+            Result rss = dPro.GetOrdExtraSvcItem(Pin);
+
+            return rss;
+        }
+
+        public Result GetDailyLogType(string Pin)
+        {
+            WcfSolvalioLibrary.order.DailyLogTypeProcess dPro = new WcfSolvalioLibrary.order.DailyLogTypeProcess();
+            Result rss = dPro.GetDailyLogType(Pin);
+
+            return rss;
+        }
+
+        public Result UploadDailyLog(string cellno, string data)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                BasicUserInfo userObj;
+                rss = CheckUser(cellno, out userObj);
+                if (rss != null)
+                {
+                    return rss;
+                }
+
+                string mErr = null, outData = "OK";
+
+                try
+                {
+                    DataPro dPro = new DataPro();
+                    List<DailyLogObject> logList = dPro.GetDailyLogData(data);
+                    DataProMs dproms = new DataProMs();
+                    foreach (DailyLogObject log in logList)
+                    {
+                        mErr =  dproms.InsertDailyLogPro(log);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    mErr = "Upload Daily Log Error: " + ex.Message;
+                }
+
+                rss = GetResult(mErr, outData);
+            }
+            return rss;
+        }
+
+        public Result UploadOrdData(string cellno, string data)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                BasicUserInfo userObj;
+                rss = CheckUser(cellno, out userObj);
+                if (rss != null)
+                {
+                    return rss;
+                }
+
+                string mErr = null, outData = "OK";
+
+                try
+                {
+                    DataPro dPro = new DataPro();
+                    OrdDataObject ordObj = dPro.GetOrdDataObj(data);
+
+                    DataProMs dproms = new DataProMs();
+                    mErr = dproms.SaveOrderPickupScanPro(ordObj);
+                }
+                catch (Exception ex)
+                {
+                    mErr = "OrderPickupScan Error: " + ex.Message;
+                }
+
+                rss = GetResult(mErr, outData);
+            }
+            return rss;
+        }
+
+        public Result GetBarcode(string code, string type, string data)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(code) || string.IsNullOrEmpty(type) || string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                BasicUserInfo userObj;
+                rss = CheckUser(code, out userObj);
+                if (rss != null)
+                {
+                    return rss;
+                }
+
+                ScanCode qr = new ScanCode();
+                rss = qr.GetBarCode(type, data);
+            }
+
+            return rss;
+        }
+
+        public Result GetCode(System.IO.Stream stream)
+        {
+            ScanCode code = new ScanCode();
+            Result rss = code.GetBarCodeQ(stream);
+            return rss;
+        }
+
+        public Result GetResult(string mErr, string outData)
+        {
+            Result rss = new Result();
+            if (string.IsNullOrEmpty(mErr))
+            {
+                rss.Title = "OK";
+                rss.Detail.Add(outData);
+            }
+            else
+            {
+                rss.Title = "Error";
+                rss.Detail.Add(mErr);
+            }
+            return rss;
+        }
+
+        public Result GetResult(List<string> list)
+        {
+            Result rss = new Result();
+            if (list.Count == 0)
+            {
+                rss.Title = "OK";
+                rss.Detail.Add("OK");
+            }
+            else
+            {
+                rss.Title = "Error";
+                foreach(string str in list)
+                    rss.Detail.Add(str);
+            }
+            return rss;
+        }
+
+        public Result UploadImage(string data)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                ScanCode qr = new ScanCode();
+                rss = qr.UploadImage(data);
+            }
+
+            return rss;
+        }
+
+        public Result SendFile(System.IO.Stream stream)
+        {
+            ScanCode qr = new ScanCode();
+            Result rss = qr.SendFile(stream);
+
+            return rss;
+        }
+
+        public Result SolvalioApps(string app, string para, string data)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(app) || string.IsNullOrEmpty(para) || string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                Encryption.Keys.Key bk = new Encryption.Keys.Key();
+                string mDatA = bk.Decryption(256, app);
+                string mDatT = bk.Decryption(128, para);
+                string pin = bk.Decryption(256, data);
+                if (Utilities.CheckSum(mDatA, Utilities.getInteger(mDatT)))
+                {
+                    //Check Solvalio User
+                    string mErr = null;
+                    DataProMs dpros = new DataProMs();
+                    mErr =  dpros.GetUserInfo(mDatA, out DataTable dtu);
+                    if (mErr != null)
+                    {
+                        rss.Title = "Error";
+                        rss.Detail.Add(mErr);
+                        return rss;
+                    }
+                    if (dtu == null || dtu.Rows.Count == 0)
+                    {
+                        rss.Title = "Error";
+                        rss.Detail.Add("Permission Denied.");
+                        return rss;
+                    }
+                    foreach (DataRow dr in dtu.Rows)
+                    {
+                        try
+                        {
+                            String Asset_ID = dr["Asset_ID"].ToString();
+                            String Asset_AppName = dr["Asset_AppName"].ToString().TrimEnd();
+                            if (Asset_AppName == "SOLVALIO")
+                            {
+                                dpros.UpdateSolvalioAppsPin(Asset_ID, pin);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            rss.Title = "Error";
+                            rss.Detail.Add("Solvalio Apps Error: " + ex.Message);
+                        }
+                    }
+                    if (rss.Title == "OK")
+                        rss.Detail.Add("OK");
+                }
+                else
+                {
+                    rss.Title = "Error";
+                    rss.Detail.Add("Input Data is wrong format.");
+                }
+            }
+
+            return rss;
+        }
+
+        public Result AndroidApps(string app, string para, string data)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(app) || string.IsNullOrEmpty(para) || string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                Encryption.Keys.Key bk = new Encryption.Keys.Key();
+                string mDatA = bk.Decryption(256, app);
+                string mDatT = bk.Decryption(128, para);
+                string pin = bk.Decryption(256, data);
+                if (Utilities.CheckSum(mDatA, Utilities.getInteger(mDatT)))
+                {
+                    //Check Solvalio User
+                    string mErr = null;
+                    DataProMs dpros = new DataProMs();
+                    mErr =  dpros.GetUserInfo(mDatA, out DataTable dtu);
+                    if (mErr != null)
+                    {
+                        rss.Title = "Error";
+                        rss.Detail.Add(mErr);
+                        return rss;
+                    }
+                    if (dtu == null || dtu.Rows.Count == 0)
+                    {
+                        rss.Title = "Error";
+                        rss.Detail.Add("Permission Denied.");
+                        return rss;
+                    }
+                    foreach (DataRow dr in dtu.Rows)
+                    {
+                        try
+                        {
+                            String Asset_ID = dr["Asset_ID"].ToString();
+                            String Asset_AppName = dr["Asset_AppName"].ToString().TrimEnd();
+                            if (Asset_AppName != "SOLVALIO")
+                            {
+                                dpros.UpdateSolvalioAppsPin(Asset_ID, pin);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            rss.Title = "Error";
+                            rss.Detail.Add("None Solvalio Apps Error: " + ex.Message);
+                        }
+                    }
+                    if (rss.Title == "OK")
+                        rss.Detail.Add("OK");
+                }
+                else
+                {
+                    rss.Title = "Error";
+                    rss.Detail.Add("Input Data is wrong format.");
+                }
+            }
+            return rss;
+        }
+
+        public System.IO.Stream GetBarCode(string code)
+        {
+            ScanCode qr = new ScanCode();
+            System.Drawing.Image bt = qr.GetBarCode(code);
+
+            System.IO.MemoryStream stream = new System.IO.MemoryStream();
+            bt.Save(stream, System.Drawing.Imaging.ImageFormat.Tiff);//保存在内存流中。
+            stream.Position = 0; //设置内存流中的位置
+            return stream;
+        }
+
+        public Result User(string phone, string user, string pswd)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(phone) || string.IsNullOrEmpty(user) || string.IsNullOrEmpty(pswd))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                WcfSolvalioLibrary.cryption.JsEncryptHelper jsEncrypt = new WcfSolvalioLibrary.cryption.JsEncryptHelper("", "");
+                string mDatA = jsEncrypt.Decrypt(phone);
+                string mDatT = jsEncrypt.Decrypt(user);
+                string pin = jsEncrypt.Decrypt(pswd);
+                //Check Solvalio User
+                string mErr = null;
+                DataProMs dpros = new DataProMs();
+                mErr = dpros.GetUserInfo(mDatA, mDatT, pin, out DataTable dtu);
+                if (mErr != null)
+                {
+                    rss.Title = "Error";
+                    rss.Detail.Add(mErr);
+                    return rss;
+                }
+                if (dtu == null || dtu.Rows.Count == 0)
+                {
+                    rss.Title = "Error";
+                    rss.Detail.Add("Permission Denied.");
+                    return rss;
+                }
+                if (rss.Title == "OK")
+                {
+                    string Cust_ID = dtu.Rows[0]["Cust_ID"].ToString();
+                    rss.Detail.Add(Cust_ID);
+                }
+            }
+            return rss;
+        }
+
+        public Result GetImageByte(string user, string pswd)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(pswd))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("Input Data is null or empty.");
+            }
+            else
+            {
+                string imagePath = "C:\\work\\2019\\docs\\images\\playingcard\\PNG\\honor_diamond.png"; 
+                System.IO.FileStream fs = new System.IO.FileStream(imagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                byte[] buffer = new byte[fs.Length];
+                fs.Read(buffer, 0, buffer.Length);
+                string s = Convert.ToBase64String(buffer);
+                if(rss.Title == "OK")
+                    rss.Detail.Add(s);
+            }
+            return rss;
+
+        }
+
+        public Result UploadOrdExtrSvcData(string cellno, string data, string para)
+        {
+            Result rss = new Result();
+
+            if (string.IsNullOrEmpty(data))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("The Data is null or empty.");
+            }
+            else if (string.IsNullOrEmpty(para))
+            {
+                rss.Title = "Error";
+                rss.Detail.Add("The Para is null or empty.");
+            }
+            else
+            {
+                BasicUserInfo userObj;
+                rss = CheckUser(cellno, out userObj);
+                if (rss != null)
+                {
+                    return rss;
+                }
+
+                string mErr = null, outData = "OK";
+                WcfSolvalioLibrary.order.OrdExtrSvcDProcess ordPro = new WcfSolvalioLibrary.order.OrdExtrSvcDProcess(userObj);
+                ordPro.Uoload(data, para);
+                rss = GetResult(mErr, outData);
+            }
+            return rss;
+        }
+
+        public Result GetMockupExtrSvcItem(string CellNo)
+        {
+            WcfSolvalioLibrary.order.OrdExtrSvcItemProcess dPro = new WcfSolvalioLibrary.order.OrdExtrSvcItemProcess();
+            Result rss = dPro.GetMockupExtrSvcItem(CellNo);
+
+            return rss;
+        }
+
+        public Result GetInspectionItem(string cellno)
+        {
+            WcfSolvalioLibrary.inspection.InspectionPro dPro = new WcfSolvalioLibrary.inspection.InspectionPro();
+            Result rss = dPro.GetInspectionItem(cellno);
+
+            return rss;
+        }
+
+        public Result UploadInspectionData(string cellno, string data)
+        {
+            WcfSolvalioLibrary.inspection.InspectionPro dPro = new WcfSolvalioLibrary.inspection.InspectionPro();
+            Result rss = dPro.UploadInspectionData(cellno, data);
+
+            return rss;
+        }
+
+        public Result UploadInspHx(string cellno, string data)
+        {
+            WcfSolvalioLibrary.inspection.InspectionPro dPro = new WcfSolvalioLibrary.inspection.InspectionPro();
+            Result rss = dPro.UploadInspHx(cellno, data);
+
+            return rss;
+        }
+
+        public Result AddSmsRecord(string code, string tid, string info, string len)
+        {
+            int n =  Utilities.getInteger(len);
+            WcfSolvalioLibrary.shortmsg.SmsCode smspro = new WcfSolvalioLibrary.shortmsg.SmsCode();
+            Result rss = smspro.InsertRecord(code, tid, info, n);
+
+            return rss;
+        }
+
+        public Result SendSmsRecord(string code, string len)
+        {
+            int n = Utilities.getInteger(len);
+            WcfSolvalioLibrary.shortmsg.SmsCode smspro = new WcfSolvalioLibrary.shortmsg.SmsCode();
+            Result rss = smspro.SendRecord(code, n);
+
+            return rss;
+        }
+
+        public Result GetSmsRecord(string code, string len)
+        {
+            int n = Utilities.getInteger(len);
+            WcfSolvalioLibrary.shortmsg.SmsInfo smspro = new WcfSolvalioLibrary.shortmsg.SmsInfo();
+            Result rss = smspro.GetRecord(code, n);
+
+            return rss;
+        }
+    }
+}

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Odbc;
-using WcfSolvalioLibrary.formlib.dao;
 using System.Web.Script.Serialization;
-using WcfSolvalioLibrary.structure;
 using System.Data.Common;
 using WcfSolvalioLibrary;
 

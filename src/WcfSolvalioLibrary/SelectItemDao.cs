@@ -1,7 +1,5 @@
 using System;
-using WcfSolvalioLibrary.formlib.dao;
 using System.Data.Common;
-using WcfSolvalioLibrary.structure;
 
 namespace WcfSolvalioLibrary.selectitem 
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.Odbc;
 using WcfSolvalioLibrary.order;
-using WcfSolvalioLibrary.solvalio;
 
 namespace WcfSolvalioLibrary {
 	public class DataProMs {

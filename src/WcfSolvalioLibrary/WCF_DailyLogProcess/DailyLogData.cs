@@ -1,6 +1,5 @@
 using Encryption.Keys;
 using WcfSolvalioLibrary.order;
-using WcfSolvalioLibrary.map;
 
 namespace WcfSolvalioLibrary
 {

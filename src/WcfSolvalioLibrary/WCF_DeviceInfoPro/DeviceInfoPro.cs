@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 using Encryption.Keys;
-using WcfSolvalioLibrary.solution;
 using WcfSolvalioLibrary.order;
-using WcfSolvalioLibrary.map;
-using WcfSolvalioLibrary.distict;
 using System.Web.Script.Serialization;
 
 namespace WcfSolvalioLibrary.order

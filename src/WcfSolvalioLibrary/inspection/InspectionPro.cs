@@ -6,8 +6,6 @@ using System.Data.Odbc;
 using System.Web.Script.Serialization;
 
 using WcfSolvalioLibrary.order;
-using WcfSolvalioLibrary.driver;
-using WcfSolvalioLibrary.visit;
 
 namespace WcfSolvalioLibrary.inspection
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using WcfSolvalioLibrary.order;
-using WcfSolvalioLibrary.codelist;
 using System.Net.Mime;
 using System.Net.Mail;
 using System.Web.Script.Serialization;

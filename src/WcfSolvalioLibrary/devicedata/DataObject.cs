@@ -1,0 +1,9 @@
+namespace WcfSolvalioLibrary.devicedata
+{
+    public class DataObject
+    {
+        public string Type;
+        public string Id;
+        public string Data;
+    }
+}

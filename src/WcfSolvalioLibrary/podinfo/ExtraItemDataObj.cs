@@ -1,0 +1,11 @@
+namespace WcfSolvalioLibrary.podinfo
+{
+    public class ExtraItemDataObj
+    {
+        private string idField;
+        private string valueField;
+
+        public string id { get => idField; set => idField = value; }
+        public string value { get => valueField; set => valueField = value; }
+    }
+}

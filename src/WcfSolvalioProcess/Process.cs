@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.ServiceModel;
+using System.ServiceModel.Web;
 
 namespace WcfSolvalioLibrary
 {
+    [ServiceContract]
     public class Process
     {
         public Result CheckUserAndProExist(string cellno, string prono, out BasicUserInfo userObj)
@@ -62,6 +65,7 @@ namespace WcfSolvalioLibrary
             return null;
         }
 
+        [OperationContract]
         public Result GetDeviceInfo(string Pin)
         {
             WcfSolvalioLibrary.order.DeviceInfoPro dPro = new WcfSolvalioLibrary.order.DeviceInfoPro();
@@ -70,6 +74,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetOrdExtrSvcItem(string Pin)
         {
             WcfSolvalioLibrary.order.OrdExtrSvcItemProcess dPro = new WcfSolvalioLibrary.order.OrdExtrSvcItemProcess();
@@ -78,6 +83,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetDailyLogType(string Pin)
         {
             WcfSolvalioLibrary.order.DailyLogTypeProcess dPro = new WcfSolvalioLibrary.order.DailyLogTypeProcess();
@@ -86,6 +92,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result UploadDailyLog(string cellno, string data)
         {
             Result rss = new Result();
@@ -126,6 +133,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result UploadOrdData(string cellno, string data)
         {
             Result rss = new Result();
@@ -164,6 +172,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetBarcode(string code, string type, string data)
         {
             Result rss = new Result();
@@ -189,6 +198,8 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
+        [WebInvoke(UriTemplate = "GetCode", BodyStyle = WebMessageBodyStyle.WrappedResponse)]
         public Result GetCode(System.IO.Stream stream)
         {
             ScanCode code = new ScanCode();
@@ -229,6 +240,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result UploadImage(string data)
         {
             Result rss = new Result();
@@ -247,6 +259,8 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
+        [WebInvoke(UriTemplate = "SendFile", BodyStyle = WebMessageBodyStyle.WrappedResponse)]
         public Result SendFile(System.IO.Stream stream)
         {
             ScanCode qr = new ScanCode();
@@ -255,6 +269,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result SolvalioApps(string app, string para, string data)
         {
             Result rss = new Result();
@@ -318,6 +333,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result AndroidApps(string app, string para, string data)
         {
             Result rss = new Result();
@@ -380,6 +396,8 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
+        [WebGet(UriTemplate = "GetBarCode?code={code}")]
         public System.IO.Stream GetBarCode(string code)
         {
             ScanCode qr = new ScanCode();
@@ -388,9 +406,12 @@ namespace WcfSolvalioLibrary
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
             bt.Save(stream, System.Drawing.Imaging.ImageFormat.Tiff);//保存在内存流中。
             stream.Position = 0; //设置内存流中的位置
+            if (WebOperationContext.Current != null)
+                WebOperationContext.Current.OutgoingResponse.ContentType = "image/tiff";
             return stream;
         }
 
+        [OperationContract]
         public Result User(string phone, string user, string pswd)
         {
             Result rss = new Result();
@@ -431,6 +452,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetImageByte(string user, string pswd)
         {
             Result rss = new Result();
@@ -454,6 +476,7 @@ namespace WcfSolvalioLibrary
 
         }
 
+        [OperationContract]
         public Result UploadOrdExtrSvcData(string cellno, string data, string para)
         {
             Result rss = new Result();
@@ -485,6 +508,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetMockupExtrSvcItem(string CellNo)
         {
             WcfSolvalioLibrary.order.OrdExtrSvcItemProcess dPro = new WcfSolvalioLibrary.order.OrdExtrSvcItemProcess();
@@ -493,6 +517,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetInspectionItem(string cellno)
         {
             WcfSolvalioLibrary.inspection.InspectionPro dPro = new WcfSolvalioLibrary.inspection.InspectionPro();
@@ -501,6 +526,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result UploadInspectionData(string cellno, string data)
         {
             WcfSolvalioLibrary.inspection.InspectionPro dPro = new WcfSolvalioLibrary.inspection.InspectionPro();
@@ -509,6 +535,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result UploadInspHx(string cellno, string data)
         {
             WcfSolvalioLibrary.inspection.InspectionPro dPro = new WcfSolvalioLibrary.inspection.InspectionPro();
@@ -517,6 +544,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result AddSmsRecord(string code, string tid, string info, string len)
         {
             int n =  Utilities.getInteger(len);
@@ -526,6 +554,7 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result SendSmsRecord(string code, string len)
         {
             int n = Utilities.getInteger(len);
@@ -535,11 +564,175 @@ namespace WcfSolvalioLibrary
             return rss;
         }
 
+        [OperationContract]
         public Result GetSmsRecord(string code, string len)
         {
             int n = Utilities.getInteger(len);
             WcfSolvalioLibrary.shortmsg.SmsInfo smspro = new WcfSolvalioLibrary.shortmsg.SmsInfo();
             Result rss = smspro.GetRecord(code, n);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadOrderUpdate(string app, string para, string method, string data1, string data2)
+        {
+            WcfSolvalioLibrary.orderupdate.OrderProcess dPro = new WcfSolvalioLibrary.orderupdate.OrderProcess();
+            Result rss = dPro.UploadData(app, para, method, data1, data2);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadScanData(string app, string para, string data)
+        {
+            WcfSolvalioLibrary.orderscan.ScanDataPro dPro = new WcfSolvalioLibrary.orderscan.ScanDataPro();
+            Result rss = dPro.UploadData(app, para, data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result Login(string user, string pswd, string data)
+        {
+            WcfSolvalioLibrary.devicedata.LoginProcess dPro = new WcfSolvalioLibrary.devicedata.LoginProcess();
+            Result rss = dPro.Login(user, pswd, data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetParaData(string CellNo)
+        {
+            WcfSolvalioLibrary.para.ParaObjProcess dPro = new WcfSolvalioLibrary.para.ParaObjProcess();
+            Result rss = dPro.GetParaData(CellNo);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetSmsMng(string data, string para)
+        {
+            WcfSolvalioLibrary.shortmsg.SmsMngPro dPro = new WcfSolvalioLibrary.shortmsg.SmsMngPro();
+            Result rss = dPro.GetSmsMng(data, para);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result SendSmsMng(string phones, string para)
+        {
+            WcfSolvalioLibrary.shortmsg.SmsMngSend dPro = new WcfSolvalioLibrary.shortmsg.SmsMngSend();
+            Result rss = dPro.Process(phones, para);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadDeviceData(string cellno, string data)
+        {
+            WcfSolvalioLibrary.devicedata.DataProcess dPro = new WcfSolvalioLibrary.devicedata.DataProcess();
+            Result rss = dPro.UploadData(cellno, data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        [WebInvoke(UriTemplate = "DocCapture?cellno={cellno}&type={type}&unit={unit}&note={note}", BodyStyle = WebMessageBodyStyle.WrappedResponse)]
+        public Result DocCapture(string cellno, string type, string unit, string note, System.IO.Stream image)
+        {
+            WcfSolvalioLibrary.doccapture.DocCapturePro dPro = new WcfSolvalioLibrary.doccapture.DocCapturePro();
+            Result rss = dPro.DocCapture(cellno, type, unit, note, image);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadDocCapture(string cellno, string type, string unit, string note, string data)
+        {
+            WcfSolvalioLibrary.doccapture.DocCapturePro dPro = new WcfSolvalioLibrary.doccapture.DocCapturePro();
+            Result rss = dPro.UploadData(cellno, type, unit, note, data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result CheckPermission(string data)
+        {
+            WcfSolvalioLibrary.doccapture.CheckPermission dPro = new WcfSolvalioLibrary.doccapture.CheckPermission();
+            Result rss = dPro.Check(data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetTnt(string CellNo, string ProNo)
+        {
+            WcfSolvalioLibrary.cytefen.CfTntPro dPro = new WcfSolvalioLibrary.cytefen.CfTntPro();
+            Result rss = dPro.GetTnt(CellNo, ProNo);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadFileList(string cellno, string type, string data)
+        {
+            WcfSolvalioLibrary.devicedata.FileUploadPro dPro = new WcfSolvalioLibrary.devicedata.FileUploadPro();
+            Result rss = dPro.UploadFileList(cellno, type, data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadFileData(string cellno, string type, string fname, string data)
+        {
+            WcfSolvalioLibrary.devicedata.FileUploadPro dPro = new WcfSolvalioLibrary.devicedata.FileUploadPro();
+            Result rss = dPro.UploadFileData(cellno, type, fname, data);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetFileListNotcie(string code, string len)
+        {
+            WcfSolvalioLibrary.devicedata.FileUploadPro dPro = new WcfSolvalioLibrary.devicedata.FileUploadPro();
+            Result rss = dPro.GetFileListNotcie(code, len);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetFileDataNotcie(string code, string len)
+        {
+            WcfSolvalioLibrary.devicedata.FileUploadPro dPro = new WcfSolvalioLibrary.devicedata.FileUploadPro();
+            Result rss = dPro.GetFileDataNotcie(code, len);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetOrdSubmitItem(string Pin)
+        {
+            WcfSolvalioLibrary.ordersubmit.SubmitItemObjProcess dPro = new WcfSolvalioLibrary.ordersubmit.SubmitItemObjProcess();
+            Result rss = dPro.GetOrdSubmitItem(Pin);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result GetSelectItemData(string data, string para)
+        {
+            WcfSolvalioLibrary.selectitem.SelectItemPro dPro = new WcfSolvalioLibrary.selectitem.SelectItemPro();
+            Result rss = dPro.GetSelectItemData(data, para);
+
+            return rss;
+        }
+
+        [OperationContract]
+        public Result UploadWtData(string cellno, string data)
+        {
+            WcfSolvalioLibrary.weight.WtPro dPro = new WcfSolvalioLibrary.weight.WtPro();
+            Result rss = dPro.UploadWtData(cellno, data);
 
             return rss;
         }

@@ -15,7 +15,7 @@ namespace WcfSolvalioLibrary.cytefen
             List<string> retList = new List<string>();
             string mErr = null;
             list = new List<DataTable>();
-            using (OdbcConnection conn = new OdbcConnection(TEST_connstra))
+            using (OdbcConnection conn = new OdbcConnection(connstra))
             {
                 try
                 {

@@ -58,7 +58,7 @@ namespace WcfSolvalioLibrary.selectitem
             string mySql = "SELECT Data_Nm, Name_En,Name_Fr FROM Brims.dbo.SelectItemMng WHERE List_Id=" + listId;
 
             DataProMs sHaulLinkData = new DataProMs();
-            string mErr = sHaulLinkData.GetData(@"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=your_password;", mySql, out DataTable dt);
+            string mErr = sHaulLinkData.GetData(WcfSolvalioLibrary.order.Constant.db_con, mySql, out DataTable dt);
             if (mErr != null)
             {
                 rss.Title = "Error";

@@ -94,7 +94,7 @@ namespace WcfSolvalioLibrary.shortmsg
             string mErr = null;
             DataTable dt;
             DataProMs sHaulLinkData = new DataProMs();
-            mErr = sHaulLinkData.GetData(@"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=your_password;", queryString, out dt);
+            mErr = sHaulLinkData.GetData(WcfSolvalioLibrary.order.Constant.db_con, queryString, out dt);
             if (mErr != null)
             {
                 rss = new Result();
@@ -131,7 +131,7 @@ namespace WcfSolvalioLibrary.shortmsg
             string sql = "UPDATE Brims.dbo.SmsRecord SET NoticeStatus='" + NoticeStatus.Replace("'", "''") + "', UpdateDate='" + dateStr + "' WHERE ID='" + (rid ?? "").Replace("'", "''") + "'";
 
             DataProMs sHaulLinkData = new DataProMs();
-            sHaulLinkData.SetData(@"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=your_password;", sql);
+            sHaulLinkData.SetData(WcfSolvalioLibrary.order.Constant.db_con, sql);
         }
     }
 

@@ -23,7 +23,7 @@ namespace WcfSolvalioLibrary.order
 		
 		public static String msg=null; // for returning message for database no connection error.
 		
-		public static String db_con="Driver={SQL Server};Server=dbhost.example;Database=Brims;UID=sa;PWD=<password>;";
+		public static String db_con=System.Configuration.ConfigurationManager.ConnectionStrings["Brims"]?.ConnectionString ?? "Driver={SQL Server};Server=dbhost.example;Database=Brims;UID=sa;PWD=<password>;";
 		
 		public static String db2_con="Driver={iSeries Access ODBC DRIVER};System=10.10.10.202;DSN=AS400;UID=<user>;PWD=<password>;Protocol=TCPIP";
 

@@ -5,7 +5,7 @@ using WcfSolvalioLibrary.order;
 
 namespace WcfSolvalioLibrary {
 	public class DataProMs {
-		public const string db_solvalio="Driver={SQL Server};Server=dbhost.example;Database=Brims;UID=sa;PWD=<password>;";
+		public static string db_solvalio { get { return Constant.db_con; } }
 
 		public string GetUserInfo(string cellno, string user, string pswd, out DataTable dt) {
 			String ret=null;

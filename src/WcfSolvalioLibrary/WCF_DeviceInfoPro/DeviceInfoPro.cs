@@ -30,7 +30,7 @@ namespace WcfSolvalioLibrary.order
             ms = new DataProMs();
             DataTable dt;
             string err;
-            err = ms.GetData("Driver={SQL Server};Server=data-server.example;Database=Brims;UID=sa;PWD=<password>;", cmd, out dt);
+            err = ms.GetData(Constant.db_con, cmd, out dt);
             if (err != null)
             {
                 rlt.Title = "Error";

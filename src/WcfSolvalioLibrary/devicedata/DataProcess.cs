@@ -52,7 +52,7 @@ namespace WcfSolvalioLibrary.devicedata
             try
             {
                 List<DataObject> listData = GetDataList(data);
-                string strConn = "Driver={SQL Server};Server=SOLVALIO-DATA;Database=Brims;UID=sa;PWD=<password>;";
+                string strConn = WcfSolvalioLibrary.order.Constant.db_con;
                 using (OdbcConnection conn = new OdbcConnection(strConn))
                 {
                     try

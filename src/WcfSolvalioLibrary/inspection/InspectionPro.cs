@@ -11,7 +11,7 @@ namespace WcfSolvalioLibrary.inspection
 {
     public class InspectionPro
     {
-        private const string DB_CONSTR = "Driver={SQL Server};Server=dbhost.example;Database=Brims;UID=sa;PWD=<password>;";
+        private string DB_CONSTR = Constant.db_con;
 
         private BasicUserInfo userObj = null;
 

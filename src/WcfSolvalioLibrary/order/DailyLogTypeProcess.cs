@@ -20,7 +20,7 @@ namespace WcfSolvalioLibrary.order
 
             DataProMs proMs = new DataProMs();
             System.Data.DataTable dt;
-            string error = proMs.GetData("Driver={SQL Server};Server=SOLVALIO-DATA;Database=Brims;UID=sa;PWD=<password>;", data, out dt);
+            string error = proMs.GetData(Constant.db_con, data, out dt);
             if (error != null)
             {
                 result.Title = "Error";

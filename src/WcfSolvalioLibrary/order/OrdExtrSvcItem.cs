@@ -20,7 +20,7 @@ namespace WcfSolvalioLibrary.order
 
             DataProMs pro = new DataProMs();
             DataTable data = null;
-            string err = pro.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", SQL, out data);
+            string err = pro.GetData(Constant.db_con, SQL, out data);
 
             if (err != null)
             {
@@ -86,7 +86,7 @@ namespace WcfSolvalioLibrary.order
 
             DataProMs pro = new DataProMs();
             DataTable data = null;
-            string err = pro.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;", SQL, out data);
+            string err = pro.GetData(Constant.db_con, SQL, out data);
 
             if (err != null)
             {

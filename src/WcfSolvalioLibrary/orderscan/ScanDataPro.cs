@@ -99,7 +99,7 @@ namespace WcfSolvalioLibrary.orderscan
         {
             List<string> err_list = new List<string>();
             string errMsg = null;
-            string conString = "Driver={SQL Server};Server=dbhost.example;Database=Brims;UID=sa;PWD=<password>;";
+            string conString = WcfSolvalioLibrary.order.Constant.db_con;
             using (OdbcConnection condb = new OdbcConnection(conString))
             {
                 try

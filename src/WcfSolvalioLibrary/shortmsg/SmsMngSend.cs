@@ -8,7 +8,7 @@ namespace WcfSolvalioLibrary.shortmsg
 {
     public class SmsMngSend
     {
-        private const string DB_CONSTR = "Driver={SQL Server};Server=dbhost.example;Database=Brims;UID=sa;PWD=<password>;";
+        private string DB_CONSTR = WcfSolvalioLibrary.order.Constant.db_con;
 
         string Url = "smtp.example";
         string FromEmail = "sender@mail.example";

@@ -31,7 +31,7 @@ namespace WcfSolvalioLibrary.ordersubmit
             DataProMs DbProcessObj = new DataProMs();
             DataTable dt;
             string err = DbProcessObj.GetData(
-                @"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<DB_PASSWORD>;", sql, out dt);
+                Constant.db_con, sql, out dt);
             if (err != null)
             {
                 result.Title = "Error";

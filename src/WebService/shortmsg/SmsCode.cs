@@ -182,7 +182,7 @@ namespace WcfSolvalioLibrary.shortmsg
             string err = null;
             DataProMs dpObj = new DataProMs();
             long code;
-            err = dpObj.InsertData(@"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<DB_PASSWORD>;", sql, out code);
+            err = dpObj.InsertData(WcfSolvalioLibrary.order.Constant.db_con, sql, out code);
 
             if (err != null)
             {

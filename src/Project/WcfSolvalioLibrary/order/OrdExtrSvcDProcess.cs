@@ -37,7 +37,7 @@ namespace WcfSolvalioLibrary.order
             string error = null;
             // database connection
 
-            string connString = "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=<password>;";
+            string connString = Constant.db_con;
             using (OdbcConnection conn = new OdbcConnection(connString))
             {
                 try

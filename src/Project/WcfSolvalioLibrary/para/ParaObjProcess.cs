@@ -25,7 +25,7 @@ namespace WcfSolvalioLibrary.para
             DataProMs db = new DataProMs();
             DataTable dt = null;
 
-            string error = db.GetData("Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=<password>;", sql, out dt);
+            string error = db.GetData(Constant.db_con, sql, out dt);
             if (error != null)
             {
                 result.Title = "Error";

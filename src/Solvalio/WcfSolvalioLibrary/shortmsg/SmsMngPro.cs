@@ -60,7 +60,7 @@ namespace WcfSolvalioLibrary.shortmsg
             DataProMs obj = new DataProMs();
             DataTable retTable;
 
-            string retStr = obj.GetData("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=<user>;PWD=<password>;", sql, out retTable);
+            string retStr = obj.GetData(WcfSolvalioLibrary.order.Constant.db_con, sql, out retTable);
             if (retStr != null)
             {
                 retObj.Title = "Error";

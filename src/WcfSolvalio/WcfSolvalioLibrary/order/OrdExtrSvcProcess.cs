@@ -36,7 +36,7 @@ namespace WcfSolvalioLibrary.order
         {
             List<string> err_list = new List<string>();
             string ret = null;
-            using (OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=<password>;"))
+            using (OdbcConnection conn = new OdbcConnection(Constant.db_con))
             {
                 //---- Step 1: Open db connection
                 try

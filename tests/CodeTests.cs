@@ -1,27 +1,78 @@
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
-using Encryption.Keys;
+using System.Security.Cryptography;
 using WcfSolvalioLibrary;
 using Xunit;
+using BarcodeFormat = ZXing.BarcodeFormat;
+using BarcodeWriter = ZXing.BarcodeWriter;
 
 namespace Tests
 {
+    // The codes the phones send (Key cipher text with a digit sum) and the Pro# bar codes.
     public class CodeTests
     {
+        private readonly Process p = new Process();
+
         [Fact]
-        public void ScanCodeReadsTheProNumberThatGetBarCodeDrew()
+        public void SmsRecordIsAddedAndFetchedWithItsCodes()
         {
-            Process p = new Process();
-            Stream image = p.GetBarCode("23123100");
-            Result r = p.GetCode(image);
+            Db.Reset();
+            Result r = p.AddSmsRecord(Db.Enc(512, Db.PHONE + ",4096"), "PICKUP", "Order 77 ready", "19");
+            Assert.Equal("OK", r.Title);
+            string id = r.Detail[0];
+            Assert.Equal(id, Db.Rows("SELECT ID FROM SmsRecord WHERE NoticeInfo='Order 77 ready' AND Asset_ID=100").Rows[0]["ID"].ToString());
+
+            r = p.GetSmsRecord(Db.Enc(512, Db.PHONE + "," + id + ",123"), "6");
+            Assert.Equal(new[] { "{\"NoticeType\":\"PICKUP\",\"NoticeInfo\":\"Order 77 ready\"}" }, r.Detail);
+            Assert.Equal("fetched by phone", Db.Rows("SELECT NoticeStatus FROM SmsRecord").Rows[0][0]);
+            Assert.Equal("Wrong Notice.", p.GetSmsRecord(Db.Enc(512, Db.PHONE + ",999,123"), "6").Detail[0]);
+        }
+
+        [Fact]
+        public void CodesWithAWrongSumOrAnotherNumberAreRefused()
+        {
+            Assert.Equal("Error: wrong code", p.AddSmsRecord(Db.Enc(512, Db.PHONE + ",4096"), "T", "I", "18").Detail[0]);
+            Assert.Equal("Error: wrong code", p.SendSmsRecord(Db.Enc(512, Db.PHONE + ",4096"), "19").Detail[0]);
+            Assert.Equal("Error: wrong code", p.GetSmsRecord(Db.Enc(512, Db.PHONE + ",1,123"), "5").Detail[0]);
+            Assert.Equal("Error: wrong code", p.GetFileListNotcie(Db.Enc(512, Db.PHONE + ",ORD_DTL,123"), "7").Detail[0]);
+            Assert.ThrowsAny<CryptographicException>(() => p.AddSmsRecord(Db.Enc(256, Db.PHONE + ",4096"), "T", "I", "19"));
+            Assert.ThrowsAny<CryptographicException>(() => p.GetSmsRecord(Db.Enc(128, Db.PHONE + ",1,123"), "6"));
+            Assert.ThrowsAny<CryptographicException>(() => p.GetFileDataNotcie(Db.Enc(256, Db.PHONE + ",ORD_DTL,123"), "6"));
+        }
+
+        [Fact]
+        public void TextThatIsNoCipherTextIsWrongFormat()
+        {
+            string wrong = "{\"Key\":\"DATA\",\"Id\":\"0\",\"Msg\":\"Input Data is wrong format.\"}";
+            Assert.Equal(wrong, p.UploadOrderUpdate("plain", "text", "OrdSttSbm", "x", "").Detail[0]);
+            Assert.Equal(wrong, p.UploadScanData(Db.Enc(256, Db.PHONE), "%%%", "[]").Detail[0]);
+        }
+
+        [Fact]
+        public void GetCodeReadsTheProNumberGetBarCodeDrew()
+        {
+            Result r = p.GetCode(p.GetBarCode("23123100"));
             Assert.Equal("OK", r.Title);
             Assert.Equal(new[] { "23123100" }, r.Detail);
         }
 
-        [Fact]
-        public void KeyRoundTrip()
+        [Theory]
+        [InlineData("12345678", "12345678")]
+        [InlineData("100000056", "10000005")]
+        [InlineData("100000057", "")]
+        [InlineData("12345678-1", "12345678")]
+        [InlineData("1234567A-1", "")]
+        [InlineData("1234567", "")]
+        public void GetCodeKeepsProNumbersOnly(string code, string pro)
         {
-            Key k = new Key();
-            Assert.Equal("abc,1", k.Decryption(512, k.Encryption(512, "abc,1")));
+            BarcodeWriter writer = new BarcodeWriter { Format = BarcodeFormat.CODE_39 };
+            writer.Options.Width = 400;
+            writer.Options.Height = 80;
+            MemoryStream image = new MemoryStream();
+            writer.Write(code).Save(image, ImageFormat.Png);
+            image.Position = 0;
+            Assert.Equal(new[] { pro }, p.GetCode(image).Detail);
         }
     }
 }

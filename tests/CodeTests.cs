@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -27,6 +28,10 @@ namespace Tests
             Assert.Equal(new[] { "{\"NoticeType\":\"PICKUP\",\"NoticeInfo\":\"Order 77 ready\"}" }, r.Detail);
             Assert.Equal("fetched by phone", Db.Rows("SELECT NoticeStatus FROM SmsRecord").Rows[0][0]);
             Assert.Equal("Wrong Notice.", p.GetSmsRecord(Db.Enc(512, Db.PHONE + ",999,123"), "6").Detail[0]);
+
+            r = p.SendSmsRecord(Db.Enc(512, Db.PHONE + "," + id + ",55"), "10");
+            Assert.Equal(2, r.Detail.Count);
+            Assert.Equal("PICKUP", p.GetSmsRecord(r.Detail[0], r.Detail[1]).Detail[0].Substring(15, 6));
         }
 
         [Fact]
@@ -55,6 +60,17 @@ namespace Tests
             Result r = p.GetCode(p.GetBarCode("23123100"));
             Assert.Equal("OK", r.Title);
             Assert.Equal(new[] { "23123100" }, r.Detail);
+        }
+
+        [Fact]
+        public void GetBarcodeReadsABase64ImageOfAPlainType()
+        {
+            Db.Reset();
+            MemoryStream png = new MemoryStream();
+            Image.FromStream(p.GetBarCode("23123100")).Save(png, ImageFormat.Png);
+            string data = Convert.ToBase64String(png.ToArray());
+            Assert.Equal(new[] { "23123100C" }, p.GetBarcode(Db.PHONE, "png", data).Detail);
+            Assert.Equal(new[] { "Cannot found barcode from image." }, p.GetBarcode(Db.PHONE, "png/../../x", data).Detail);
         }
 
         [Theory]

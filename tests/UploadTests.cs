@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -84,6 +86,32 @@ namespace Tests
             DataTable dt = Db.Rows("SELECT OD_ID, OESI_ID, OES_Value, Cust_ID FROM OrdExtrSvc ORDER BY OESI_ID");
             Assert.Equal(2, dt.Rows.Count);
             Assert.Equal(new object[] { 777L, 5L, "30", 1L }, dt.Rows[0].ItemArray);
+
+            r = p.UploadOrdExtrSvcData(Db.PHONE, "{bad", "777");
+            Assert.Equal("Error", r.Title);
+            Assert.Equal("{\"Key\":\"DATA\",\"Id\":\"0\",\"Msg\":\"Order Extrs Service Data format Error.\"}", r.Detail[0]);
+        }
+
+        [Fact]
+        public void UploadDeviceDataAnswersItsErrors()
+        {
+            Assert.Equal("Input Data is null or empty.", p.UploadDeviceData(Db.PHONE, "").Detail[0]);
+            Result r = p.UploadDeviceData(Db.PHONE, "{bad");
+            Assert.Equal("Error", r.Title);
+            Assert.Equal(new[] { "Upload Device Data Fomat Error." }, r.Detail);
+        }
+
+        [Fact]
+        public void LoginReplacesTheTokenAndAddsAHistoryRow()
+        {
+            Db.Exec("INSERT INTO MngToken VALUES (100, 'old')");
+            Result r = p.Login(Db.Enc(256, "driver"), Db.Enc(256, "secret"), Db.Enc(256, Db.PHONE));
+            Assert.Equal("OK", r.Title);
+            Assert.Equal(new[] { "OK" }, r.Detail);
+            Assert.Equal(new object[] { 100L, Db.PHONE }, Db.Rows("SELECT * FROM MngToken").Rows[0].ItemArray);
+            DataRow hist = Db.Rows("SELECT Asset_ID, Pin, Token, Status FROM DevHist").Rows[0];
+            Assert.Equal(new object[] { 100L, "secret", Db.PHONE, 1 }, hist.ItemArray);
+            Assert.Equal("Permission Denied.", p.Login(Db.Enc(256, "driver"), Db.Enc(256, "wrong"), Db.Enc(256, Db.PHONE)).Detail[0]);
         }
 
         [Fact]
@@ -123,6 +151,19 @@ namespace Tests
             DataRow row = Db.Rows("SELECT * FROM DocCapture").Rows[0];
             Assert.Equal("it's a note", row["DC_Note"]);
             Assert.Equal(image, File.ReadAllBytes((string)row["DC_Url"]));
+        }
+
+        [Fact]
+        public void UploadDocCaptureSavesTheBase64ImageAndItsRow()
+        {
+            MemoryStream png = new MemoryStream();
+            new Bitmap(8, 8).Save(png, ImageFormat.Png);
+            Result r = p.UploadDocCapture(Db.PHONE, "POD", "U2", "note", Convert.ToBase64String(png.ToArray()));
+            Assert.Equal(new[] { "OK" }, r.Detail);
+            DataRow row = Db.Rows("SELECT * FROM DocCapture").Rows[0];
+            Assert.Equal("POD", row["DC_Type"]);
+            Assert.Equal(ImageFormat.Jpeg, Image.FromFile((string)row["DC_Url"]).RawFormat);
+            Assert.Equal("Input Data contain null or empty.", p.UploadDocCapture(Db.PHONE, "POD", "", "note", "x").Detail[0]);
         }
 
         [Fact]

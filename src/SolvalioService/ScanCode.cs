@@ -33,7 +33,7 @@ namespace WcfSolvalioLibrary
                 string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss");
                 string baseDir = @"C:\work\2018\html5\barcode\";
                 string fileFullName = Path.GetFullPath(baseDir + fileTime + "_temp." + type);
-                if (!string.Equals(Path.GetDirectoryName(fileFullName), Path.GetFullPath(baseDir).TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(Path.GetDirectoryName(fileFullName), Path.GetDirectoryName(Path.GetFullPath(baseDir + fileTime)), StringComparison.OrdinalIgnoreCase))
                 {
                     throw new ArgumentException("Invalid image type.");
                 }

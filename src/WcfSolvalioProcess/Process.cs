@@ -500,10 +500,8 @@ namespace WcfSolvalioLibrary
                     return rss;
                 }
 
-                string mErr = null, outData = "OK";
                 WcfSolvalioLibrary.order.OrdExtrSvcDProcess ordPro = new WcfSolvalioLibrary.order.OrdExtrSvcDProcess(userObj);
-                ordPro.Uoload(data, para);
-                rss = GetResult(mErr, outData);
+                rss = GetResult(ordPro.Uoload(data, para));
             }
             return rss;
         }

@@ -13,18 +13,7 @@ namespace WcfSolvalioLibrary.doccapture
 
         public Result UploadData(string cellno, string type, string unit, string note, string data)
         {
-            string testFn = @"C:\work\2021\Docs\test file\" + cellno + "_" + type + ".jpg";
-            try
-            {
-                byte[] bytes = Convert.FromBase64String(data);
-                MemoryStream ms = new MemoryStream(bytes);
-                Bitmap b = (Bitmap)Image.FromStream(ms);
-                b.Save(testFn, System.Drawing.Imaging.ImageFormat.Jpeg);
-            }
-            catch
-            {
-            }
-            return new Result();
+            return DocCapture(cellno, type, unit, note, () => this.UploadDataToDB(type, unit, note, data));
         }
 
         private string UploadDataToDB(string type, string unit, string note, string data)
@@ -170,6 +159,11 @@ namespace WcfSolvalioLibrary.doccapture
 
         public Result DocCapture(string cellno, string type, string unit, string note, Stream image)
         {
+            return DocCapture(cellno, type, unit, note, () => this.UploadDataToDB(type, unit, note, image));
+        }
+
+        private Result DocCapture(string cellno, string type, string unit, string note, Func<string> upload)
+        {
             Result rst;
             if (string.IsNullOrEmpty(type) || string.IsNullOrEmpty(unit) || string.IsNullOrEmpty(cellno))
             {
@@ -189,7 +183,7 @@ namespace WcfSolvalioLibrary.doccapture
             string err = null;
             try
             {
-                err = this.UploadDataToDB(type, unit, note, image);
+                err = upload();
             }
             catch (Exception ex)
             {

@@ -35,7 +35,7 @@ namespace WcfSolvalioLibrary.devicedata
                 List<string> listResult = UploadData(data);
                 if (listResult.Count > 0)
                 {
-                    result = p.GetResult(listResult);
+                    return p.GetResult(listResult);
                 }
             }
             catch (Exception ex)

@@ -62,6 +62,8 @@ namespace WcfSolvalioLibrary.shortmsg
             else
             {
                 result = new Result();
+                result.Detail.Add(newCode);
+                result.Detail.Add(sum.ToString());
                 return result;
             }
         }

@@ -44,8 +44,14 @@ namespace WcfSolvalioLibrary.devicedata
                     return result;
                 }
 
+                string asset_id = dt.Rows[0]["Asset_ID"].ToString();
+                error = db.SetData(DataProMs.db_solvalio, GetDeleteMngTokenSql(asset_id) + ";" + GetInsertMngTokenSql(asset_id, token) + ";" + GetInsertDevHistSql(asset_id, pin, token));
                 result = new Result();
-                result.Detail.Add("Permission Denied.");
+                if (error != null)
+                {
+                    result.Title = "Error";
+                }
+                result.Detail.Add(error ?? "OK");
                 return result;
             }
         }

@@ -18,7 +18,7 @@ if [ -n "$need" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
 fi
 
-mkdir -p "$work/mail"
+mkdir -p "$work/mail/tmp" "$work/mail/new" "$work/mail/cur"
 chown postgres "$work"
 if [ ! -f "$work/pg/PG_VERSION" ]; then
     runuser -u postgres -- env LANG=C.UTF-8 "$pgbin/initdb" -D "$work/pg" -U postgres --auth=trust -E UTF8 --locale=C.UTF-8 >/dev/null

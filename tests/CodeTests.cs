@@ -63,6 +63,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ZbarcodeReadsTheProNumberGetBarCodeDrew()
+        {
+            Assert.Equal(new[] { "23123100" }, new zbarcode().GetBarCode(p.GetBarCode("23123100")).Detail);
+        }
+
+        [Fact]
+        public void SendFileSavesThePostedImageAsPng()
+        {
+            Result r = p.SendFile(p.GetBarCode("23123100"));
+            Assert.Equal("OK", r.Title);
+            Assert.Equal(ImageFormat.Png, Image.FromFile(r.Detail[0]).RawFormat);
+            Assert.Equal("Cannot found code from image.", p.SendFile(new MemoryStream(new byte[] { 1 })).Detail[0]);
+        }
+
+        [Fact]
+        public void UploadImageTakesBase64Only()
+        {
+            Assert.Equal(new[] { "" }, p.UploadImage(Convert.ToBase64String(new byte[] { 1, 2 })).Detail);
+            Assert.Equal("image data error.", p.UploadImage("%%").Detail[0]);
+            Assert.Equal("Input Data is null or empty.", p.GetImageByte("", "p").Detail[0]);
+        }
+
+        [Fact]
         public void GetBarcodeReadsABase64ImageOfAPlainType()
         {
             Db.Reset();

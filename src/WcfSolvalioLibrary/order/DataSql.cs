@@ -7,14 +7,10 @@ namespace WcfSolvalioLibrary.order
     {
         public string GetDeviceInfoSql(string pin)
         {
-            StringBuilder strb = new StringBuilder();
-            strb.Append("SELECT A.Asset_ID, A.Asset_BBID, C.Cust_ID, C.Cust_Name, C.Cust_Pro_Len FROM Brims.dbo.Asset AS A ");
-            strb.Append("LEFT JOIN Brims.dbo.Department AS B ON A.Dept_ID=B.Dept_ID ");
-            strb.Append("LEFT JOIN Brims.dbo.Customer AS C ON C.Cust_ID=B.Cust_ID ");
-            strb.Append("WHERE A.Asset_Pin='");
-            strb.Append(SqlText(pin));
-            strb.Append("'");
-            return strb.ToString();
+            return "SELECT A.Asset_ID, A.Asset_BBID, C.Cust_ID, C.Cust_Name, C.Cust_Pro_Len FROM Brims.dbo.Asset AS A " +
+                   "LEFT JOIN Brims.dbo.Department AS B ON A.Dept_ID=B.Dept_ID " +
+                   "LEFT JOIN Brims.dbo.Customer AS C ON C.Cust_ID=B.Cust_ID " +
+                   "WHERE A.Asset_Pin='" + SqlText(pin) + "'";
         }
 
         public string GetOrdExtraSvcItemSql(string pin)

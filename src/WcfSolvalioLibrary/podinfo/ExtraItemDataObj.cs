@@ -1,11 +1,7 @@
 namespace WcfSolvalioLibrary.podinfo
 {
-    public class ExtraItemDataObj
+    // one extra service item of a Pro#, as the phone answers it: the item id and its value
+    public class ExtraItemDataObj : WcfSolvalioLibrary.order.OrdExtrSvcDataObject
     {
-        private string idField;
-        private string valueField;
-
-        public string id { get => idField; set => idField = value; }
-        public string value { get => valueField; set => valueField = value; }
     }
 }

@@ -40,7 +40,7 @@ namespace Tests
 
             DataTable ua = null;
             for (int i = 0; i < 50 && (ua == null || ua.Rows.Count < 2); i++, Thread.Sleep(100))
-                ua = Db.Rows("SELECT UA_TYPE, UA_SQL FROM UptoAS400 ORDER BY UA_ID");
+                ua = Db.Rows("SELECT UA_TYPE, UA_SQL FROM UptoAS400 WHERE UA_SQL LIKE '%ORD9%' ORDER BY UA_ID");
             Assert.Equal(2, ua.Rows.Count);
             Assert.Equal("1", ua.Rows[0]["UA_TYPE"]);
             Assert.StartsWith("update SOLVALIO.QORDS set QTYPE='R', QCOMDT='20231114', QCOMTM='2213' where QDIV#='10' and QSAORD='ORD9'", (string)ua.Rows[0]["UA_SQL"]);

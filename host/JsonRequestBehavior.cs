@@ -13,9 +13,8 @@ namespace WcfSolvalioHost
     {
         protected override IDispatchMessageFormatter GetRequestDispatchFormatter(OperationDescription operation, ServiceEndpoint endpoint)
         {
-            IDispatchMessageFormatter inner = base.GetRequestDispatchFormatter(operation, endpoint);
             if (operation.Behaviors.Find<WebGetAttribute>() != null || operation.Behaviors.Find<WebInvokeAttribute>() != null)
-                return inner;
+                return base.GetRequestDispatchFormatter(operation, endpoint);
             return new NamedMemberFormatter(operation.Messages[0]);
         }
 

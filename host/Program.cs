@@ -17,6 +17,7 @@ namespace WcfSolvalioHost
             WebHttpBinding binding = new WebHttpBinding();
             binding.MaxReceivedMessageSize = 64 * 1024 * 1024;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+            binding.ContentTypeMapper = new JsonRequestBehavior.RawMapper();
             ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(Process), binding, "");
             endpoint.Behaviors.Add(new JsonRequestBehavior
             {

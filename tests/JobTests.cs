@@ -99,6 +99,7 @@ namespace Tests
             Assert.Equal("Permission Denied.", p.UploadWtData("5559999999", "{}").Detail[0]);
             Assert.Equal("Permission Denied.", p.CheckPermission(Db.Enc(256, "5559999999")).Detail[0]);
             Assert.Equal("OK", p.CheckPermission(Db.Enc(256, Db.PHONE)).Title);
+            Assert.Equal(new[] { "Permission Denied." }, p.CheckPermission("").Detail);
         }
 
         [Fact]

@@ -136,10 +136,13 @@ namespace Tests
         [Fact]
         public void UploadWtData()
         {
+            string before = DateTime.Now.ToString("HHmmss");
             Result r = p.UploadWtData(Db.PHONE, "{\"prono\":\"12345678\",\"weight\":\"900\",\"pcs\":\"3\",\"uuid\":\"g-1\",\"status\":\"N\"}");
             Assert.Equal("OK", r.Title);
             DataRow row = Db.Rows("SELECT Cust_ID, WT_Phone, WT_ProNo, WT_Wgt, WT_Skid FROM WtData").Rows[0];
             Assert.Equal(new object[] { "1", Db.PHONE, "12345678", "900", "" }, row.ItemArray);
+            // a 24-hour time: stored as it was read around the call
+            Assert.InRange((string)Db.Rows("SELECT WT_AddTime FROM WtData").Rows[0][0], before, DateTime.Now.ToString("HHmmss"));
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace WcfSolvalioLibrary.weight
             string mErr = null;
             DateTime dateNow = DateTime.Now;
             string dtStr = dateNow.ToString("yyyyMMdd");
-            string tmStr = dateNow.ToString("hhmmss");
+            string tmStr = dateNow.ToString("HHmmss");
             string sql = "INSERT INTO Brims.dbo.WtData (Cust_ID, WT_Phone, WT_Guid, WT_ProNo, WT_Pcs, WT_Skid, WT_Wgt, WT_Terminal, WT_User, WT_Status, WT_AddDate, WT_AddTime) VALUES (?,?,?,?,?,?,?,?,?,?,?,?)";
             object[] values = { userObj.Cust_ID, cellno, obj.uuid, obj.prono, obj.pcs, obj.skid, obj.weight, obj.trmNo, obj.user, obj.status, dtStr, tmStr };
             OdbcConnection solvalio_conn = new OdbcConnection(WcfSolvalioLibrary.order.Constant.db_con);

@@ -12,6 +12,7 @@ namespace WcfSolvalioLibrary.doccapture
             {
                 result.Title = "Error";
                 result.Detail.Add("Permission Denied.");
+                return result;
             }
             else
             {

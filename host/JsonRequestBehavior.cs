@@ -46,7 +46,7 @@ namespace WcfSolvalioHost
                 if (!message.IsEmpty)
                     ((Stream)message.GetType().GetProperty("Stream").GetValue(message)).CopyTo(json);
                 XElement body = json.Length == 0 ? new XElement("root")
-                    : XElement.Load(JsonReaderWriterFactory.CreateJsonReader(json.ToArray(), XmlDictionaryReaderQuotas.Max));
+                    : XElement.Load(JsonReaderWriterFactory.CreateJsonReader(json.GetBuffer(), 0, (int)json.Length, XmlDictionaryReaderQuotas.Max));
                 foreach (MessagePartDescription part in request.Body.Parts)
                 {
                     XElement member = body.Element(part.Name);

@@ -39,7 +39,7 @@ CREATE TABLE ParaMng (Cust_ID bigint PRIMARY KEY, PM_GPSSendTime varchar(10), PM
     PM_OrdScanCubeData varchar(100));
 
 CREATE TABLE DeviceData (Asset_ID varchar(20), Type varchar(20), DataId varchar(50), AddDate varchar(20), DataVal varchar(500));
-CREATE TABLE DevHist (Asset_ID bigint, Pin varchar(30), Token varchar(100), LastUpdate timestamp, Status int);
+CREATE TABLE DevHist (Asset_ID bigint, Pin varchar(64), Token varchar(100), LastUpdate timestamp, Status int);
 CREATE TABLE MngToken (Asset_ID bigint, Token varchar(100));
 
 CREATE TABLE ShortMessageMng (ID bigint PRIMARY KEY, Phone varchar(200), Email varchar(100), Body varchar(500), Url varchar(100));

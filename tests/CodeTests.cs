@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using WcfSolvalioLibrary;
 using Xunit;
@@ -74,13 +75,21 @@ namespace Tests
             Result r = p.SendFile(p.GetBarCode("23123100"));
             Assert.Equal("OK", r.Title);
             Assert.Equal(ImageFormat.Png, Image.FromFile(r.Detail[0]).RawFormat);
+            // a second file in the same second gets a name of its own
+            Assert.NotEqual(r.Detail[0], p.SendFile(p.GetBarCode("23123101")).Detail[0]);
+            Assert.True(File.Exists(r.Detail[0]));
             Assert.Equal("Cannot found code from image.", p.SendFile(new MemoryStream(new byte[] { 1 })).Detail[0]);
         }
 
         [Fact]
         public void UploadImageTakesBase64Only()
         {
+            string[] before = Directory.GetFiles(".", "*_temp.png");
             Assert.Equal(new[] { "" }, p.UploadImage(Convert.ToBase64String(new byte[] { 1, 2 })).Detail);
+            Assert.Equal("OK", p.UploadImage(Convert.ToBase64String(new byte[] { 3 })).Title);
+            // each upload is kept, under a name of its own
+            Assert.Equal(new[] { "1,2", "3" }, Directory.GetFiles(".", "*_temp.png").Except(before)
+                .Select(f => string.Join(",", File.ReadAllBytes(f))).OrderBy(b => b));
             Assert.Equal("image data error.", p.UploadImage("%%").Detail[0]);
             Assert.Equal("Input Data is null or empty.", p.GetImageByte("", "p").Detail[0]);
         }

@@ -3,6 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using WcfSolvalioLibrary;
@@ -104,14 +105,19 @@ namespace Tests
         [Fact]
         public void LoginReplacesTheTokenAndAddsAHistoryRow()
         {
-            Db.Exec("INSERT INTO MngToken VALUES (100, 'old')");
-            Result r = p.Login(Db.Enc(256, "driver"), Db.Enc(256, "secret"), Db.Enc(256, Db.PHONE));
+            Db.Exec("INSERT INTO MngToken VALUES (100, 'old')", "UPDATE Asset SET Asset_Pswd='it''s'");
+            Result r = p.Login(Db.Enc(256, "driver"), Db.Enc(256, "it's"), Db.Enc(256, Db.PHONE));
             Assert.Equal("OK", r.Title);
             Assert.Equal(new[] { "OK" }, r.Detail);
             Assert.Equal(new object[] { 100L, Db.PHONE }, Db.Rows("SELECT * FROM MngToken").Rows[0].ItemArray);
-            DataRow hist = Db.Rows("SELECT Asset_ID, Pin, Token, Status FROM DevHist").Rows[0];
-            Assert.Equal(new object[] { 100L, "secret", Db.PHONE, 1 }, hist.ItemArray);
-            Assert.Equal("Permission Denied.", p.Login(Db.Enc(256, "driver"), Db.Enc(256, "wrong"), Db.Enc(256, Db.PHONE)).Detail[0]);
+            DataRow hist = Db.Rows("SELECT Asset_ID, Token, Status FROM DevHist").Rows[0];
+            Assert.Equal(new object[] { 100L, Db.PHONE, 1 }, hist.ItemArray);
+            // the history holds the pin's salted hash, not the pin
+            byte[] pin = Convert.FromBase64String((string)Db.Rows("SELECT Pin FROM DevHist").Rows[0][0]);
+            byte[] salt = new byte[16];
+            Array.Copy(pin, salt, 16);
+            Assert.Equal(new Rfc2898DeriveBytes("it's", salt, 10000).GetBytes(32), pin.Skip(16));
+            Assert.Equal("Permission Denied.", p.Login(Db.Enc(256, "driver"), Db.Enc(256, "secret"), Db.Enc(256, Db.PHONE)).Detail[0]);
         }
 
         [Fact]
@@ -154,6 +160,10 @@ namespace Tests
             DataRow row = Db.Rows("SELECT * FROM DocCapture").Rows[0];
             Assert.Equal("it's a note", row["DC_Note"]);
             Assert.Equal(image, File.ReadAllBytes((string)row["DC_Url"]));
+            // the note is optional; a row the database refuses is an error
+            Assert.Equal("OK", p.DocCapture(Db.PHONE, "BOL", "U1", null, new MemoryStream(image)).Title);
+            Assert.Equal("", Db.Rows("SELECT DC_Note FROM DocCapture ORDER BY DC_ID").Rows[1][0]);
+            Assert.Equal("Error", p.DocCapture(Db.PHONE, "A TYPE LONGER THAN ITS COLUMN", "U1", "n", new MemoryStream(image)).Title);
         }
 
         [Fact]
@@ -166,6 +176,7 @@ namespace Tests
             DataRow row = Db.Rows("SELECT * FROM DocCapture").Rows[0];
             Assert.Equal("POD", row["DC_Type"]);
             Assert.Equal(ImageFormat.Jpeg, Image.FromFile((string)row["DC_Url"]).RawFormat);
+            Assert.Equal("Error", p.UploadDocCapture(Db.PHONE, "A TYPE LONGER THAN ITS COLUMN", "U2", "note", Convert.ToBase64String(png.ToArray())).Title);
             Assert.Equal("Input Data contain null or empty.", p.UploadDocCapture(Db.PHONE, "POD", "", "note", "x").Detail[0]);
         }
 
@@ -177,6 +188,9 @@ namespace Tests
             Assert.Equal("OK", p.UploadFileData(Db.PHONE, "LOG_ZIP", "log.zip", Convert.ToBase64String(new byte[] { 7 })).Title);
             Assert.Equal("list of files", File.ReadAllText(Newest("100_ORD_DTL.txt")));
             Assert.Equal(new byte[] { 7 }, File.ReadAllBytes(Newest("log(2).zip")));
+            // a name with a folder in it stays in the asset's folder
+            Assert.Equal("OK", p.UploadFileData(Db.PHONE, "LOG_ZIP", "../up.zip", Convert.ToBase64String(new byte[] { 6 })).Title);
+            Assert.Equal(Path.GetDirectoryName(Newest("log(2).zip")), Path.GetDirectoryName(Newest("up.zip")));
         }
 
         private static string Newest(string name)

@@ -69,13 +69,16 @@ namespace WcfSolvalioLibrary
             Bitmap tmp = new Bitmap(w, h, pf);
             Graphics g = Graphics.FromImage(tmp);
             g.Clear(bkColor);
-            g.DrawImageUnscaled(bmp, 1, 1);
+            g.DrawImageUnscaled(bmp, 0, 0);
             g.Dispose();
-            GraphicsPath path = new GraphicsPath();
-            path.AddRectangle(new RectangleF(0f, 0f, w, h));
-            Matrix mtrx = new Matrix();
-            mtrx.Rotate(angle);
-            RectangleF rct = path.GetBounds(mtrx);
+            RectangleF rct;
+            using (GraphicsPath path = new GraphicsPath())
+            using (Matrix mtrx = new Matrix())
+            {
+                path.AddRectangle(new RectangleF(0f, 0f, w, h));
+                mtrx.Rotate(angle);
+                rct = path.GetBounds(mtrx);
+            }
 
             Bitmap dstBmp = new Bitmap(Convert.ToInt32(rct.Width), Convert.ToInt32(rct.Height), pf);
             g = Graphics.FromImage(dstBmp);

@@ -24,17 +24,19 @@ namespace WcfSolvalioLibrary
         public Result GetBarCode(string type, string ImgIn)
         {
             Result rRet = new Result();
+            string fileFullName = null;
 
             try
             {
                 string code = "";
 
-                // 得到图片文件全名并转化
-                string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+                // 得到图片文件全名并转化 (a name of its own for each call)
+                string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N");
                 string baseDir = @"C:\work\2018\html5\barcode\";
-                string fileFullName = Path.GetFullPath(baseDir + fileTime + "_temp." + type);
+                fileFullName = Path.GetFullPath(baseDir + fileTime + "_temp." + type);
                 if (!string.Equals(Path.GetDirectoryName(fileFullName), Path.GetDirectoryName(Path.GetFullPath(baseDir + fileTime)), StringComparison.OrdinalIgnoreCase))
                 {
+                    fileFullName = null; // not this folder's: left alone
                     throw new ArgumentException("Invalid image type.");
                 }
                 if (System.IO.File.Exists(fileFullName))
@@ -80,6 +82,10 @@ namespace WcfSolvalioLibrary
             {
                 rRet.Title = "Error";
                 rRet.Detail.Add("Cannot found barcode from image.");
+                if (fileFullName != null && System.IO.File.Exists(fileFullName))
+                {
+                    System.IO.File.Delete(fileFullName);
+                }
                 
             }
 
@@ -183,8 +189,8 @@ namespace WcfSolvalioLibrary
                 ImgIn = ImgIn.Replace(" ", "+");
                 string code = "";
                 
-                // 得到图片文件全名并转化
-                string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+                // 得到图片文件全名并转化 (a name of its own for each call)
+                string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N");
                 string fileFullName = @"C:\work\2018\html5\Signature\Signature2\" + fileTime + "_temp.png";
                 if (Directory.Exists(@"E:\"))
                 {
@@ -209,11 +215,6 @@ namespace WcfSolvalioLibrary
 
                 rRet.Detail.Add(code);
 
-                if (System.IO.File.Exists(fileFullName))
-                {
-                    System.IO.File.Delete(fileFullName);
-                }
-
             }
             catch (Exception ex)
             {
@@ -237,8 +238,8 @@ namespace WcfSolvalioLibrary
 
             try
             {
-                // 得到图片文件全名并转化
-                string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss");
+                // 得到图片文件全名并转化 (a name of its own for each call)
+                string fileTime = DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N");
                 string fileFullName = "";
                 if (!Directory.Exists(@"E:\"))
                 {
@@ -394,6 +395,14 @@ namespace WcfSolvalioLibrary
                             return false;
                         }
                     }
+                    else
+                    {
+                        return false;
+                    }
+                }
+                else
+                {
+                    return false;
                 }
             }
             else

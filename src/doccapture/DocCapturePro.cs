@@ -39,6 +39,7 @@ namespace WcfSolvalioLibrary.doccapture
                 catch (Exception ex)
                 {
                     WcfSolvalioLibrary.order.Constant.msg = ex.Message;
+                    sError = "Error: " + ex.Message;
                     EmailNotice.Send(userObj.Asset_ID, "Fatal Error(DocCapturePro): " + ex.Message);
                 }
                 finally
@@ -72,9 +73,9 @@ namespace WcfSolvalioLibrary.doccapture
             try
             {
                 byte[] bytes = Convert.FromBase64String(data);
-                MemoryStream ms = new MemoryStream(bytes);
-                Bitmap b = (Bitmap)Image.FromStream(ms);
-                b.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                using (MemoryStream ms = new MemoryStream(bytes))
+                using (Bitmap b = (Bitmap)Image.FromStream(ms))
+                    b.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             catch
             {
@@ -130,7 +131,7 @@ namespace WcfSolvalioLibrary.doccapture
 
         private string GetInsertImgAsFileSql(string type, string unit, string note, string strFn)
         {
-            string qNote = note;
+            string qNote = note ?? ""; // the note is optional
             string qUnit = unit;
             if (qNote.Length > 99) qNote = qNote.Substring(0, 99);
             if (qUnit.Length > 99) qUnit = qUnit.Substring(0, 99);
@@ -226,6 +227,7 @@ namespace WcfSolvalioLibrary.doccapture
                 catch (Exception ex)
                 {
                     WcfSolvalioLibrary.order.Constant.msg = ex.Message;
+                    sError = "Error: " + ex.Message;
                     EmailNotice.Send(userObj.Asset_ID, "Fatal Error(DocCapturePro): " + ex.Message);
                 }
                 finally

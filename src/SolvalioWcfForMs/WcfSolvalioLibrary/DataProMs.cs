@@ -139,7 +139,7 @@ namespace WcfSolvalioLibrary {
 			}
 		}
 
-		public string SetData(string connString, string sql) {
+		public string SetData(string connString, string sql, String[] args=null) {
 			String ret=null;
 			using(OdbcConnection conn=new OdbcConnection(connString)) {				
 				try {
@@ -152,6 +152,7 @@ namespace WcfSolvalioLibrary {
 				OdbcCommand cmd=null;
 				try {
 					cmd=new OdbcCommand(sql, conn);			
+					AddParameters(cmd, args);
 					cmd.ExecuteNonQuery();
 				} catch(Exception ex) {
 					ret="Error for SOLVALIO Database Set Data Operation.";

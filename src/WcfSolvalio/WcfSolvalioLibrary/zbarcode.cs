@@ -18,8 +18,7 @@ namespace WcfSolvalioLibrary
             {
                 using (Bitmap bmp = new Bitmap(stream))
                 {
-                    Bitmap bitmap = MakeGrayscale3(bmp);
-
+                    using (Bitmap bitmap = MakeGrayscale3(bmp))
                     using (ImageScanner scanner = new ImageScanner())
                     {
                         scanner.SetConfiguration(ZBar.SymbolType.None, Config.Enable, 0);
@@ -89,7 +88,11 @@ namespace WcfSolvalioLibrary
                         if (!IsNumber(codes[0]))
                             return false;
                     }
+                    else
+                        return false;
                 }
+                else
+                    return false;
             }
             else
                 return false; 
@@ -131,9 +134,8 @@ namespace WcfSolvalioLibrary
         {
             DateTime startTime = DateTime.Now;
 
-            Image img = Image.FromFile(fileName);
-            Bitmap bitmap = MakeGrayscale3((Bitmap)img);
-
+            using (Image img = Image.FromFile(fileName))
+            using (Bitmap bitmap = MakeGrayscale3((Bitmap)img))
             using (ImageScanner scanner = new ImageScanner())
             {
                 scanner.SetConfiguration(ZBar.SymbolType.None, Config.Enable, 0);
@@ -157,7 +159,7 @@ namespace WcfSolvalioLibrary
             Bitmap newBitmap = new Bitmap(original.Width, original.Height);
 
             //get a graphics object from the new image
-            Graphics g = Graphics.FromImage(newBitmap);
+            using Graphics g = Graphics.FromImage(newBitmap);
 
             //create the grayscale ColorMatrix
             ColorMatrix colorMatrix = new ColorMatrix(
@@ -171,7 +173,7 @@ namespace WcfSolvalioLibrary
               });
 
             //create some image attributes
-            ImageAttributes attributes = new ImageAttributes();
+            using ImageAttributes attributes = new ImageAttributes();
 
             //set the color matrix attribute
             attributes.SetColorMatrix(colorMatrix);

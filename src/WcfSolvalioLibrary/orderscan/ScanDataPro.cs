@@ -90,7 +90,18 @@ namespace WcfSolvalioLibrary.orderscan
 
         private List<string> UploadScanData(string data)
         {
-            List<ScanDataObj> list = GetScanData(data);
+            List<ScanDataObj> list = null;
+            try
+            {
+                list = GetScanData(data);
+            }
+            catch
+            {
+            }
+            if (list == null)
+            {
+                return new List<string> { "{\"Key\":\"DATA\",\"Id\":\"0\",\"Msg\":\"Input Data is wrong format.\"}" };
+            }
             List<string> err_list = SaveOrderUpdateInBrims(list);
             return err_list;
         }
@@ -129,7 +140,7 @@ namespace WcfSolvalioLibrary.orderscan
                     catch (Exception ex)
                     {
                         errMsg = ex.Message;
-                        err_list.Add("{\"Key\":\"DB\",\"Id\":\"" + list[i].Qsaord + "\",\"Msg\":\"" + errMsg + "\"}");
+                        err_list.Add("{\"Key\":\"DB\",\"Id\":\"" + list[i].Qsaord + "\",\"Msg\":\"" + HttpUtility.JavaScriptStringEncode(errMsg) + "\"}");
                     }
                     finally
                     {

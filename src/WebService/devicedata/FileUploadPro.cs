@@ -69,9 +69,9 @@ namespace WcfSolvalioLibrary.devicedata
                 byte[] imageBytes = Convert.FromBase64String(data);
                 if (type == ORD_IMG || type == DOC_IMG)
                 {
-                    MemoryStream ms = new MemoryStream(imageBytes);
-                    Bitmap image = (Bitmap)Image.FromStream(ms);
-                    image.Save(mPath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    using (MemoryStream ms = new MemoryStream(imageBytes))
+                    using (Bitmap image = (Bitmap)Image.FromStream(ms))
+                        image.Save(mPath, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
                 else
                 {
@@ -117,6 +117,7 @@ namespace WcfSolvalioLibrary.devicedata
         private string GetDataFileName(BasicUserInfo userObj, string type, string fname)
         {
             string mPathName = "";
+            fname = System.IO.Path.GetFileName(fname); // kept inside the asset's folder
             string mPath = GetFileDataPath(type);
             CheckPath(mPath);
             string mTime = DateTime.Now.ToFileTimeUtc().ToString();
@@ -144,7 +145,7 @@ namespace WcfSolvalioLibrary.devicedata
             while (System.IO.File.Exists(mPathName))
             {
                 k++;
-                string nName = String.Format("{0}({1}){2}", nArray[0], k, System.IO.Path.GetExtension(mPathName));
+                string nName = String.Format("{0}({1}){2}", System.IO.Path.GetFileNameWithoutExtension(fname), k, System.IO.Path.GetExtension(mPathName));
                 mPathName = System.IO.Path.Combine(mTemp, nName);
             } 
 
@@ -242,14 +243,16 @@ namespace WcfSolvalioLibrary.devicedata
                 mailMsg.Body = strBody;
                 // Set the format of the mail message body as HTML
                 mailMsg.IsBodyHtml = true;
-                SmtpClient s = new SmtpClient();
-                s.UseDefaultCredentials = false;
-                s.Credentials = new NetworkCredential(FromEmail, Pswd);
-                s.Port = 587;
-                s.Host = Url;
-                s.DeliveryMethod = SmtpDeliveryMethod.Network;
-                s.EnableSsl = true;
-                s.Send(mailMsg);
+                using (SmtpClient s = new SmtpClient())
+                {
+                    s.UseDefaultCredentials = false;
+                    s.Credentials = new NetworkCredential(FromEmail, Pswd);
+                    s.Port = 587;
+                    s.Host = Url;
+                    s.DeliveryMethod = SmtpDeliveryMethod.Network;
+                    s.EnableSsl = true;
+                    s.Send(mailMsg);
+                }
                 Thread.Sleep(200);
 
                 flag = true;
@@ -290,9 +293,9 @@ namespace WcfSolvalioLibrary.devicedata
                 mailMsg.Body = strBody;
 
                 // Instantiate a new instance of SmtpClient
-                SmtpClient smtpClient = new SmtpClient("smtp.company.example");
-                // Send the mail message
-                smtpClient.Send(mailMsg);
+                using (SmtpClient smtpClient = new SmtpClient("smtp.company.example"))
+                    // Send the mail message
+                    smtpClient.Send(mailMsg);
                 Thread.Sleep(200);
 
                 flag = true;
@@ -397,8 +400,8 @@ namespace WcfSolvalioLibrary.devicedata
                 return Res;
             }
 
-            int sum = int.Parse(len);
-            if (!Utilities.CheckSum(codeArray[2], sum))
+            int sum;
+            if (!int.TryParse(len, out sum) || !Utilities.CheckSum(codeArray[2], sum))
             {
                 Res = "Error: wrong code";
                 return Res;

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Data;
+using System.Security.Cryptography;
 using Encryption.Keys;
 
 namespace WcfSolvalioLibrary.devicedata
@@ -45,7 +46,8 @@ namespace WcfSolvalioLibrary.devicedata
                 }
 
                 string asset_id = dt.Rows[0]["Asset_ID"].ToString();
-                error = db.SetData(DataProMs.db_solvalio, GetDeleteMngTokenSql(asset_id) + ";" + GetInsertMngTokenSql(asset_id, token) + ";" + GetInsertDevHistSql(asset_id, pin, token));
+                error = db.SetData(DataProMs.db_solvalio, GetDeleteMngTokenSql(asset_id) + ";" + GetInsertMngTokenSql(asset_id, token) + ";" + GetInsertDevHistSql(asset_id, pin, token),
+                                   new string[] { asset_id, asset_id, token, asset_id, HashPin(pin), token, DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss"), "1" });
                 result = new Result();
                 if (error != null)
                 {
@@ -62,22 +64,8 @@ namespace WcfSolvalioLibrary.devicedata
         {
             
             StringBuilder sb = new StringBuilder(16);
-            sb.Append("insert into Brims.dbo.DevHist (Asset_ID, Pin, Token, LastUpdate, Status) values (");
-            sb.Append("'");
-            sb.Append(asset_id);
-            sb.Append("',");
-            sb.Append("'");
-            sb.Append(pin);
-            sb.Append("',");
-            sb.Append("'");
-            sb.Append(token);
-            sb.Append("',");
-            sb.Append("'");
-            sb.Append(DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss"));
-            sb.Append("',");
-            sb.Append("'");
-            sb.Append(1);
-            sb.Append("')");
+            // the values go as parameters, in this order: asset_id, the pin's hash, token, the time, 1
+            sb.Append("insert into Brims.dbo.DevHist (Asset_ID, Pin, Token, LastUpdate, Status) values (?, ?, ?, ?, ?)");
 
             string s = sb.ToString();
             return s;
@@ -86,26 +74,30 @@ namespace WcfSolvalioLibrary.devicedata
         private string GetDeleteMngTokenSql(string asset_id)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("delete from Brims.dbo.MngToken where Asset_ID=");
-            sb.Append("'");
-            sb.Append(asset_id);
-            sb.Append("'");
+            sb.Append("delete from Brims.dbo.MngToken where Asset_ID=?");
             return sb.ToString();
         }
 
         private string GetInsertMngTokenSql(string asset_id, string token)
         {
             StringBuilder sb = new StringBuilder(16);
-            sb.Append("insert into Brims.dbo.MngToken (Asset_ID, Token) values (");
-            sb.Append("'");
-            sb.Append(asset_id);
-            sb.Append("',");
-            sb.Append("'");
-            sb.Append(token);
-            sb.Append("')");
+            sb.Append("insert into Brims.dbo.MngToken (Asset_ID, Token) values (?, ?)");
 
             string s = sb.ToString();
             return s;
+        }
+
+        // the history keeps no pin as typed: a salted PBKDF2 hash, Base64 of the salt (16 bytes) then the hash (32 bytes)
+        private string HashPin(string pin)
+        {
+            using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(pin, 16, 10000))
+            {
+                byte[] hash = kdf.GetBytes(32);
+                byte[] bytes = new byte[48];
+                kdf.Salt.CopyTo(bytes, 0);
+                hash.CopyTo(bytes, 16);
+                return Convert.ToBase64String(bytes);
+            }
         }
     }
 }

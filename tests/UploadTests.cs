@@ -30,6 +30,9 @@ namespace Tests
             Assert.Equal("20231114", row["DL_Day"]);
             Assert.Equal(new DateTime(2023, 11, 14, 22, 13, 20), row["DL_Stamp"]);
             Assert.Equal(7, row["DL_Type"]);
+            // a record that fails is not hidden by the next one
+            r = p.UploadDailyLog(Db.PHONE, "[{\"DlStamp\":999999999999999999},{\"DlStamp\":1700000000000}]");
+            Assert.Equal(new[] { "Error for saving Daily Log Data into SOLVALIO Database." }, r.Detail);
         }
 
         [Fact]
@@ -189,8 +192,9 @@ namespace Tests
             Assert.Equal("list of files", File.ReadAllText(Newest("100_ORD_DTL.txt")));
             Assert.Equal(new byte[] { 7 }, File.ReadAllBytes(Newest("log(2).zip")));
             // a name with a folder in it stays in the asset's folder
-            Assert.Equal("OK", p.UploadFileData(Db.PHONE, "LOG_ZIP", "../up.zip", Convert.ToBase64String(new byte[] { 6 })).Title);
-            Assert.Equal(Path.GetDirectoryName(Newest("log(2).zip")), Path.GetDirectoryName(Newest("up.zip")));
+            string up = Guid.NewGuid() + ".zip";
+            Assert.Equal("OK", p.UploadFileData(Db.PHONE, "LOG_ZIP", "../" + up, Convert.ToBase64String(new byte[] { 6 })).Title);
+            Assert.Equal(Path.GetDirectoryName(Newest("log(2).zip")), Path.GetDirectoryName(Newest(up)));
         }
 
         private static string Newest(string name)

@@ -4,11 +4,11 @@ using System.Text;
 
 namespace Encryption.Keys
 {
-    // AES (CBC, PKCS7) over Base64 text, shared with the phone apps: the key and iv are made from this
-    // class's secret and the number the caller passes, so only the same number decrypts.
+    // AES (CBC, PKCS7) over Base64 text, shared with the phone apps: the key and iv are made from the
+    // secret in the setting KeySecret and the number the caller passes, so only the same number decrypts.
     public class Key
     {
-        private const string SECRET = "Solvalio.Wcf.Key";
+        private static readonly string SECRET = System.Configuration.ConfigurationManager.AppSettings["KeySecret"];
 
         public string Encryption(int size, string text)
         {

@@ -82,7 +82,7 @@ namespace WcfSolvalioLibrary
             {
                 Directory.CreateDirectory(mPath);
                 DirectorySecurity dirSecurity = Directory.GetAccessControl(mPath);
-                dirSecurity.AddAccessRule(new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow));
+                dirSecurity.AddAccessRule(new FileSystemAccessRule(System.Security.Principal.WindowsIdentity.GetCurrent().Name, FileSystemRights.FullControl, AccessControlType.Allow));
                 Directory.SetAccessControl(mPath, dirSecurity);
             }
             catch (Exception ex)

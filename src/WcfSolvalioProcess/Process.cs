@@ -120,7 +120,7 @@ namespace WcfSolvalioLibrary
                     DataProMs dproms = new DataProMs();
                     foreach (DailyLogObject log in logList)
                     {
-                        mErr =  dproms.InsertDailyLogPro(log);
+                        mErr =  dproms.InsertDailyLogPro(log) ?? mErr; // a failed record's error stays
                     }
                 }
                 catch (Exception ex)
@@ -401,10 +401,9 @@ namespace WcfSolvalioLibrary
         public System.IO.Stream GetBarCode(string code)
         {
             ScanCode qr = new ScanCode();
-            System.Drawing.Image bt = qr.GetBarCode(code);
-
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
-            bt.Save(stream, System.Drawing.Imaging.ImageFormat.Tiff);//保存在内存流中。
+            using (System.Drawing.Image bt = qr.GetBarCode(code))
+                bt.Save(stream, System.Drawing.Imaging.ImageFormat.Tiff);//保存在内存流中。
             stream.Position = 0; //设置内存流中的位置
             if (WebOperationContext.Current != null)
                 WebOperationContext.Current.OutgoingResponse.ContentType = "image/tiff";
@@ -465,9 +464,12 @@ namespace WcfSolvalioLibrary
             else
             {
                 string imagePath = "C:\\work\\2019\\docs\\images\\playingcard\\PNG\\honor_diamond.png"; 
-                System.IO.FileStream fs = new System.IO.FileStream(imagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                byte[] buffer = new byte[fs.Length];
-                fs.Read(buffer, 0, buffer.Length);
+                byte[] buffer;
+                using (System.IO.FileStream fs = new System.IO.FileStream(imagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                {
+                    buffer = new byte[fs.Length];
+                    fs.Read(buffer, 0, buffer.Length);
+                }
                 string s = Convert.ToBase64String(buffer);
                 if(rss.Title == "OK")
                     rss.Detail.Add(s);

@@ -36,8 +36,8 @@ namespace WcfSolvalioLibrary.samsara
 
                 message.Subject = strSubject;
                 message.Body = strBody + "\n";
-                System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(URL);
-                client.Send(message);
+                using (System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(URL))
+                    client.Send(message);
 
                 System.Threading.Thread.Sleep(200);
                 Log.WriteLog("Sending Eamil is OK.");
@@ -80,8 +80,8 @@ namespace WcfSolvalioLibrary.samsara
 
                 message.Subject = Subject;
                 message.Body = strBody + "\n";
-                System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(URL);
-                client.Send(message);
+                using (System.Net.Mail.SmtpClient client = new System.Net.Mail.SmtpClient(URL))
+                    client.Send(message);
 
                 System.Threading.Thread.Sleep(200);
                 Log.WriteLog("Eamil is sent to itsupport@company.example.");

@@ -28,6 +28,7 @@ namespace WcfSolvalioLibrary.samsara
             catch (WebException ex)
             {
                 strRet = ex.Message;
+                if (ex.Response != null) ex.Response.Close();
             }
             return strRet;
         }
@@ -63,6 +64,7 @@ namespace WcfSolvalioLibrary.samsara
             catch (WebException ex)
             {
                 strRet = ex.Message;
+                if (ex.Response != null) ex.Response.Close();
             }
             return strRet;
         }

@@ -37,6 +37,11 @@ namespace WcfSolvalioLibrary
             {
                 errMsg = mEx.Message;
             }
+            finally
+            {
+                mSmtpClient.Dispose();
+                mMailMessage.Dispose();
+            }
 
             return errMsg;
         }

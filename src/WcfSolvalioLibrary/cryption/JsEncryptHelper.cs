@@ -7,8 +7,9 @@ namespace WcfSolvalioLibrary.cryption
     // Decrypts what the web page's JavaScript encrypted the CryptoJS way: AES-CBC-PKCS7, Base64, UTF-8 key and iv.
     public class JsEncryptHelper
     {
-        private const string DEFAULT_KEY = "Solvalio.Web.Key";
-        private const string DEFAULT_IV = "Solvalio.Web.Iv.";
+        // the page's key and iv, from the settings WebKey and WebIv
+        private static readonly string DEFAULT_KEY = System.Configuration.ConfigurationManager.AppSettings["WebKey"];
+        private static readonly string DEFAULT_IV = System.Configuration.ConfigurationManager.AppSettings["WebIv"];
 
         private string key;
         private string iv;

@@ -24,8 +24,8 @@ namespace WcfSolvalioLibrary.doccapture
 
                 message.Body = strBody + "\n";
 
-                SmtpClient client = new SmtpClient(URL);
-                client.Send(message);
+                using (SmtpClient client = new SmtpClient(URL))
+                    client.Send(message);
                 Thread.Sleep(200);
             }
             catch

@@ -97,8 +97,8 @@ namespace WcfSolvalioLibrary.shortmsg
                 msg.Bcc.Add(new MailAddress("sender@mail.example"));
                 msg.Subject = strSubject;
                 msg.Body = strBody;
-                SmtpClient smtp = new SmtpClient(Url);
-                smtp.Send(msg);
+                using (SmtpClient smtp = new SmtpClient(Url))
+                    smtp.Send(msg);
                 System.Threading.Thread.Sleep(200);
                 rlt = true;
             }

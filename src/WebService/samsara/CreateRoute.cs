@@ -39,6 +39,7 @@ namespace WcfSolvalioLibrary.samsara
             catch (System.Net.WebException e)
             {
                 mErr = e.Message;
+                if (e.Response != null) e.Response.Close();
             }
 
             return mErr;
@@ -51,7 +52,7 @@ namespace WcfSolvalioLibrary.samsara
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.Method = "POST";
             request.ContentType = "application/json";
-            request.ContentLength = jsonContent.Length;
+            request.ContentLength = System.Text.Encoding.UTF8.GetByteCount(jsonContent);
 
             try
             {
@@ -71,6 +72,7 @@ namespace WcfSolvalioLibrary.samsara
             catch (System.Net.WebException e)
             {
                 mErr = e.Message;
+                if (e.Response != null) e.Response.Close();
             }
             return mErr;
         }
@@ -114,7 +116,7 @@ namespace WcfSolvalioLibrary.samsara
 
                  DataProMs DbProcessObj = new DataProMs();
                  mErr = DbProcessObj.GetData(
-                        @"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<DB_PASSWORD>;", sql, out dt);
+                        WcfSolvalioLibrary.order.Constant.db_con, sql, out dt);
             return mErr;
         }
 
@@ -127,7 +129,7 @@ namespace WcfSolvalioLibrary.samsara
 
                 DataProMs DbProcessObj = new DataProMs();
                  mErr = DbProcessObj.SetData(
-                        @"Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=<DB_PASSWORD>;", sql);
+                        WcfSolvalioLibrary.order.Constant.db_con, sql);
             return mErr;
         }
 

@@ -32,21 +32,21 @@ namespace WcfSolvalioLibrary
 
             if (error != null) return error;
             
-            Write(filename, message);
+            error = Write(filename, message);
             return error;
         }
 
         public static string WriteEmptyLine()
         {
             string error = null;
-            WriteLog(String.Empty);
+            error = WriteLog(String.Empty);
             return error;
         }
 
         public static string WriteDashedLine()
         {
             string error = null;
-            WriteLog(DOUBLE_DASHED_LINE);
+            error = WriteLog(DOUBLE_DASHED_LINE);
             return error;
         }
 

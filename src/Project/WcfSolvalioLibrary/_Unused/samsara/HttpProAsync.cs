@@ -39,19 +39,28 @@ namespace WcfSolvalioLibrary.samsara
 
         private void GetRequestStreamCallback(IAsyncResult callbackResult)
         {
-            var request = (HttpWebRequest)callbackResult.AsyncState;
+            try
+            {
+                var request = (HttpWebRequest)callbackResult.AsyncState;
 
-            // End the operation
-            var postStream = request.EndGetRequestStream(callbackResult);
+                // End the operation
+                using (var postStream = request.EndGetRequestStream(callbackResult))
+                {
+                    var byteArray = Encoding.UTF8.GetBytes(JsonContent);
 
-            var byteArray = Encoding.UTF8.GetBytes(JsonContent);
+                    // Write to the request stream.
+                    postStream.Write(byteArray, 0, byteArray.Length);
+                    postStream.Flush();
+                }
 
-            // Write to the request stream.
-            postStream.Write(byteArray, 0, byteArray.Length);
-            postStream.Flush();
-
-            // Start the asynchronous operation to get the response
-            request.BeginGetResponse(new AsyncCallback(GetResponsetStreamCallback), request);
+                // Start the asynchronous operation to get the response
+                request.BeginGetResponse(new AsyncCallback(GetResponsetStreamCallback), request);
+            }
+            catch (Exception ex)
+            {
+                // a thread-pool callback: what it throws would end the process
+                Log.WriteLog("HttpProAsync Error: " + ex.ToString());
+            }
         }
 
         private void GetResponsetStreamCallback(IAsyncResult callbackResult)
@@ -59,17 +68,22 @@ namespace WcfSolvalioLibrary.samsara
             try
             {
                 var request = (HttpWebRequest)callbackResult.AsyncState;
-                var response = (HttpWebResponse)request.EndGetResponse(callbackResult);
-                string content = string.Empty;
-                var stream = response.GetResponseStream();
-                var sr = new StreamReader(stream);
-                content = sr.ReadToEnd();
-                stream.Flush();
-                JsonResponse = content;
+                using (var response = (HttpWebResponse)request.EndGetResponse(callbackResult))
+                {
+                    string content = string.Empty;
+                    var stream = response.GetResponseStream();
+                    using (var sr = new StreamReader(stream))
+                    {
+                        content = sr.ReadToEnd();
+                        stream.Flush();
+                    }
+                    JsonResponse = content;
+                }
             }
             catch (Exception ex)
             {
-                throw ex;
+                // a thread-pool callback: what it throws would end the process
+                Log.WriteLog("HttpProAsync Error: " + ex.ToString());
             }
         }
 

@@ -47,6 +47,16 @@ namespace Tests
             Assert.Equal(4, dt.Rows[0]["OPS_Pcs"]);
             Assert.Equal(1700000100000L, dt.Rows[0]["OPS_ScanTime"]);
             Assert.Equal(false, dt.Rows[0]["OPS_Updated"]);
+            // a scan the database refuses is an error
+            Db.Exec("ALTER TABLE OrderPickupScan ALTER OPS_Note SET NOT NULL");
+            try
+            {
+                Assert.Equal("Error", p.UploadOrdData(Db.PHONE, string.Format(scan, 3, 1700000000000).Replace("1234", "1235").Replace(",\"Note\":\"n\"", "")).Title);
+            }
+            finally
+            {
+                Db.Exec("ALTER TABLE OrderPickupScan ALTER OPS_Note DROP NOT NULL");
+            }
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace WcfSolvalioLibrary.podinfo
         public string UploadData(string cellno, ExtraDataObj obj)
         {
             string errMsg = null;
-            string connString = "Driver={SQL Server};Server=solvalio-data.example;Database=Brims;UID=sa;PWD=DB_PASSWORD_PLACEHOLDER;";
+            string connString = WcfSolvalioLibrary.order.Constant.db_con;
 
             using (OdbcConnection conn = new OdbcConnection(connString))
             {

@@ -6,13 +6,13 @@ namespace WcfSolvalioLibrary.order
 {
     public class DbProcess
     {
-        public string UploalDB(OdbcConnection conn, string sql)
+        public string UploalDB(OdbcConnection conn, string sql, OdbcTransaction tx = null)
         {
             string err = null;
             OdbcCommand cmd = null;
             try
             {
-                cmd = new OdbcCommand(sql, conn);
+                cmd = new OdbcCommand(sql, conn, tx);
                 cmd.ExecuteNonQuery();
             }
             catch

@@ -194,10 +194,10 @@ namespace WcfSolvalioLibrary {
 						
 						long distance=obj.ScanTime-scTime;
 						if(distance<180000) {
-							UpdateOrderPickupScanPro(conn, obj);
+							ret=UpdateOrderPickupScanPro(conn, obj);
 						}
 					} else {
-						this.InsertOrderPickupScanPro(conn, obj);
+						ret=this.InsertOrderPickupScanPro(conn, obj);
 					}					
 				} catch(Exception ex) {
 					ret="Error for SOLVALIO Database Get Data Operation.";

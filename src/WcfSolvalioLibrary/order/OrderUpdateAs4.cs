@@ -42,7 +42,8 @@ namespace WcfSolvalioLibrary.order
                     if (obj.updated == 1)
                     {
                         string strSql = GetUpdateOrderStatusSqlForAS400(obj);
-                        SaveString(conn, custid, strSql);
+                        if (!strSql.EndsWith(" set ")) // nothing to set: no statement
+                            SaveString(conn, custid, strSql);
 
                         if (obj.completed == "1")
                         {
@@ -331,8 +332,9 @@ namespace WcfSolvalioLibrary.order
                 cmd.Dispose();
                 cmd = null;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Constant.msg = e.Message;
                 if (cmd != null)
                     cmd.Dispose();
             }

@@ -64,7 +64,7 @@ namespace WcfSolvalioLibrary.orderupdate
         {
             List<string> result = new List<string>();
             string sError = null;
-            using (OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;"))
+            using (OdbcConnection conn = new OdbcConnection(WcfSolvalioLibrary.order.Constant.db_con))
             {
                 try
                 {
@@ -97,7 +97,7 @@ namespace WcfSolvalioLibrary.orderupdate
         {
             List<string> result = new List<string>();
             string sError = null;
-            using (OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;"))
+            using (OdbcConnection conn = new OdbcConnection(WcfSolvalioLibrary.order.Constant.db_con))
             {
                 try
                 {

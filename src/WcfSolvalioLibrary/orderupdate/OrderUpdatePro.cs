@@ -52,7 +52,7 @@ namespace WcfSolvalioLibrary.orderupdate
             string sError = null;
             try
             {
-                using (OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;"))
+                using (OdbcConnection conn = new OdbcConnection(WcfSolvalioLibrary.order.Constant.db_con))
                 {
                     try
                     {
@@ -73,8 +73,9 @@ namespace WcfSolvalioLibrary.orderupdate
                                 cmd = new OdbcCommand(sql, conn);
                                 cmd.ExecuteNonQuery();
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                sError = ex.Message;
                             }
                             finally
                             {
@@ -112,7 +113,7 @@ namespace WcfSolvalioLibrary.orderupdate
             string sError = null;
             try
             {
-                using (OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=dbserver.example;Database=Brims;UID=sa;PWD=YOUR_PASSWORD;"))
+                using (OdbcConnection conn = new OdbcConnection(WcfSolvalioLibrary.order.Constant.db_con))
                 {
                     try
                     {
@@ -132,8 +133,9 @@ namespace WcfSolvalioLibrary.orderupdate
                                 cmd = new OdbcCommand(sql, conn);
                                 cmd.ExecuteNonQuery();
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                sError = ex.Message;
                             }
                             finally
                             {

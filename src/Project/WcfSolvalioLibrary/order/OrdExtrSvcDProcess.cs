@@ -69,15 +69,17 @@ namespace WcfSolvalioLibrary.order
             List<string> sqls = GetInsertExtrSvcSqls(list, para);
             DbProcess db = new DbProcess();
 
-            // save to db
+            // save to db, all or none
+            OdbcTransaction tx = conn.BeginTransaction();
             foreach (string sql in sqls)
             {
-                res = db.UploalDB(conn, sql);
+                res = db.UploalDB(conn, sql, tx);
                 if (res != null)
                 {
                     break;
                 }
             }
+            if (res == null) tx.Commit(); else tx.Rollback();
             return res;
         }
 

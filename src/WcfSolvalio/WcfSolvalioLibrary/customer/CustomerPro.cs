@@ -6,7 +6,7 @@ namespace WcfSolvalioLibrary
 {
     public class CustomerPro
     {
-        public void SaveOrderUpdate(OdbcConnection conn, string cid, string str)
+        public string SaveOrderUpdate(OdbcConnection conn, string cid, string str)
         {
             OdbcCommand cmd = null;
             try
@@ -21,7 +21,9 @@ namespace WcfSolvalioLibrary
             {
                 if (cmd != null)
                     cmd.Dispose();
+                return e1.Message;
             }
+            return null;
         }
 
         private string GetSaveOrderUpdateSql(string cid, string strSql)

@@ -20,7 +20,7 @@ namespace WcfSolvalioLibrary.podinfo
         }
 
         // Get solvalio portal pod data
-        string connstrp = "Driver={SQL Server};Server=web-server.example\\SQLEXPRESS;UID=sa;PWD=<password>;DATABASE=TrackAndTrace";
+        string connstrp = System.Configuration.ConfigurationManager.ConnectionStrings["TrackAndTrace"]?.ConnectionString;
         public string GetPortalData(string porno, out List<DataTable> list)
         {
             string res = null;
@@ -49,7 +49,7 @@ namespace WcfSolvalioLibrary.podinfo
                     DataTable dtpod = new DataTable();
                     dtpod.Load(odr);
                     list.Add(dtpod);
-                    while (odr.NextResult())
+                    while (!odr.IsClosed) // Load has moved on to the next result set, or closed the reader after the last
                     {
                         DataTable dtimages = new DataTable();
                         dtimages.Load(odr);
@@ -76,7 +76,7 @@ namespace WcfSolvalioLibrary.podinfo
         public string UploadMockup(MockupObject obj, BasicUserInfo userObj, string extra)
         {
             string res = null;
-            string connString = "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=<password>;";
+            string connString = Constant.db_con;
             using (OdbcConnection conn = new OdbcConnection(connString))
             {
                 try

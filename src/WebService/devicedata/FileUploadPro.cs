@@ -140,7 +140,6 @@ namespace WcfSolvalioLibrary.devicedata
 
 
             // if file existed,  rename the name by appending number
-            string[] nArray = fname.Split('.');
             int k = 1;
             while (System.IO.File.Exists(mPathName))
             {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Imaging;
-
-using System.Drawing;
 using ZBar;
 
 namespace WcfSolvalioLibrary

@@ -43,8 +43,7 @@ namespace WcfSolvalioLibrary
         {
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             List<DailyLogObject> obj = serializer.Deserialize<List<DailyLogObject>>(data);
-            List<DailyLogObject> objList = obj;
-            return objList;
+            return obj;
         }
 
         public string GetDeviceInfoString(DeviceInfoObj obj)

@@ -419,7 +419,7 @@ namespace WcfSolvalioLibrary
             bool bRet = false;
             try
             {
-                long len = Convert.ToInt64(mCode);
+                Convert.ToInt64(mCode);
                 bRet = true;
             }
             catch

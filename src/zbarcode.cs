@@ -23,8 +23,7 @@ namespace WcfSolvalioLibrary
                         scanner.SetConfiguration(ZBar.SymbolType.CODE39, Config.Enable, 1);
                         scanner.SetConfiguration(ZBar.SymbolType.CODE128, Config.Enable, 1);
 
-                        List<Symbol> symbols = new List<Symbol>();
-                        symbols = scanner.Scan(bitmap);
+                        List<Symbol> symbols = scanner.Scan(bitmap);
 
                         if (symbols != null && symbols.Count > 0)
                         {
@@ -140,8 +139,7 @@ namespace WcfSolvalioLibrary
                 scanner.SetConfiguration(ZBar.SymbolType.CODE39, Config.Enable, 1);
                 scanner.SetConfiguration(ZBar.SymbolType.CODE128, Config.Enable, 1);
 
-                List<Symbol> symbols = new List<Symbol>();
-                symbols = scanner.Scan(bitmap);
+                List<Symbol> symbols = scanner.Scan(bitmap);
 
                 if (symbols != null && symbols.Count > 0)
                 {

@@ -124,7 +124,7 @@ namespace WcfSolvalioLibrary.devicedata
             object[] values = { obj.Type, obj.Id, strDate, data, obj.Type, obj.Id,
                                 userObj.Asset_ID, obj.Type, obj.Id, strDate, data };
             foreach (object value in values)
-                cmd.Parameters.AddWithValue("?", value ?? (object)string.Empty);
+                cmd.Parameters.AddWithValue("?", value ?? string.Empty);
         }
         #endregion
     }

@@ -10,8 +10,7 @@ namespace WcfSolvalioLibrary.order
     {
         public Result GetDeviceInfo(string Pin)
         {
-            Result rlt;
-            rlt = new Result();
+            Result rlt = new Result();
 
             if (string.IsNullOrEmpty(Pin))
             {
@@ -20,17 +19,13 @@ namespace WcfSolvalioLibrary.order
                 return rlt;
             }
             
-            DataSql sql;
-            sql = new DataSql();
-            string cmd;
-            cmd = sql.GetDeviceInfoSql(Pin);
+            DataSql sql = new DataSql();
+            string cmd = sql.GetDeviceInfoSql(Pin);
             
             // To get data
-            DataProMs ms;
-            ms = new DataProMs();
+            DataProMs ms = new DataProMs();
             DataTable dt;
-            string err;
-            err = ms.GetData(Constant.db_con, cmd, out dt);
+            string err = ms.GetData(Constant.db_con, cmd, out dt);
             if (err != null)
             {
                 rlt.Title = "Error";
@@ -44,12 +39,9 @@ namespace WcfSolvalioLibrary.order
                 return rlt;
             }
             // Organize data
-            DeviceInfoObj obj;
-            
-            obj = GetObj(dt);
+            DeviceInfoObj obj = GetObj(dt);
           
-            string query_info;
-            query_info = GetDeviceInfo(obj);
+            string query_info = GetDeviceInfo(obj);
 
             rlt.Title = "OK";
             rlt.Detail.Add(query_info);
@@ -58,10 +50,8 @@ namespace WcfSolvalioLibrary.order
 
         private DeviceInfoObj GetObj(DataTable dt)
         {
-            DeviceInfoObj obj;
-            obj = new DeviceInfoObj();
-            DataRow row;
-            row = dt.Rows[0];
+            DeviceInfoObj obj = new DeviceInfoObj();
+            DataRow row = dt.Rows[0];
             obj.cid = row["Cust_ID"].ToString().TrimEnd();
             obj.cname = row["Cust_Name"].ToString().TrimEnd();
             obj.cprolen = row["Cust_Pro_Len"].ToString().TrimEnd();
@@ -71,10 +61,8 @@ namespace WcfSolvalioLibrary.order
         }
         private string GetDeviceInfo(DeviceInfoObj obj)
         {
-            JavaScriptSerializer js;
-            js = new JavaScriptSerializer();
-            string str;
-            str = js.Serialize(obj);
+            JavaScriptSerializer js = new JavaScriptSerializer();
+            string str = js.Serialize(obj);
             return str;
         }
     }

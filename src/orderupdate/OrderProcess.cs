@@ -13,8 +13,7 @@ namespace WcfSolvalioLibrary.orderupdate
             string app, string para,string method, string data1, string data2
             )
         {
-            Result rlt;
-            rlt = new Result();
+            Result rlt = new Result();
 
             if (string.IsNullOrEmpty(app))
             {
@@ -49,8 +48,7 @@ namespace WcfSolvalioLibrary.orderupdate
 
                 try
                 {
-                    Key key;
-                    key = new Key();
+                    Key key = new Key();
                     cellno = key.Decryption(256, app);
                     sum = key.Decryption(128, para);
                     name = key.Decryption(256, method);                     
@@ -69,8 +67,7 @@ namespace WcfSolvalioLibrary.orderupdate
                     return rlt;
                 }
 
-                List<string> err_list;
-                err_list = CheckUser(cellno, out userObj);
+                List<string> err_list = CheckUser(cellno, out userObj);
                 if (err_list.Count > 0)
                 {
                     rlt = GetResult(err_list,"OK");
@@ -86,13 +83,10 @@ namespace WcfSolvalioLibrary.orderupdate
         }
         private List<string> UploadOrdData(string name,string data1, string data2)
         {
-            List<string> err_list;
-            err_list = new List<string>();
+            List<string> err_list = new List<string>();
 
-            OrdExtrSvcProcess ordExtrsvc;
-            ordExtrsvc = new OrdExtrSvcProcess(userObj);           
-            OrderUpdateProcess orderUpdate;
-            orderUpdate = new OrderUpdateProcess(userObj);
+            OrdExtrSvcProcess ordExtrsvc = new OrdExtrSvcProcess(userObj);
+            OrderUpdateProcess orderUpdate = new OrderUpdateProcess(userObj);
 
             switch (name)
             {
@@ -118,13 +112,10 @@ namespace WcfSolvalioLibrary.orderupdate
         public List<string> CheckUser(string cellno, out BasicUserInfo userObj)
         {
             userObj = null;
-            List<string> retList;
-            retList = new List<string>();
+            List<string> retList = new List<string>();
             
-            string err;
-            err = null;
-            DataProMs db;
-            db = new DataProMs();
+            string err = null;
+            DataProMs db = new DataProMs();
             err = db.GetUserInfo(cellno, out userObj);
             if (err != null)
             {
@@ -142,8 +133,7 @@ namespace WcfSolvalioLibrary.orderupdate
 
         public Result GetResult(List<string> err_list,string outData)
         {
-            Result rlt;
-            rlt = new Result();
+            Result rlt = new Result();
             if (err_list.Count == 0)
             {
                 rlt.Title = "OK";

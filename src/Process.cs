@@ -191,8 +191,8 @@ namespace WcfSolvalioLibrary
                     return rss;
                 }
 
-                ScanCode qr = new ScanCode();
-                rss = qr.GetBarCode(type, data);
+                ScanCode scanCode = new ScanCode();
+                rss = scanCode.GetBarCode(type, data);
             }
 
             return rss;
@@ -252,8 +252,8 @@ namespace WcfSolvalioLibrary
             }
             else
             {
-                ScanCode qr = new ScanCode();
-                rss = qr.UploadImage(data);
+                ScanCode scanCode = new ScanCode();
+                rss = scanCode.UploadImage(data);
             }
 
             return rss;
@@ -263,8 +263,8 @@ namespace WcfSolvalioLibrary
         [WebInvoke(UriTemplate = "SendFile", BodyStyle = WebMessageBodyStyle.WrappedResponse)]
         public Result SendFile(System.IO.Stream stream)
         {
-            ScanCode qr = new ScanCode();
-            Result rss = qr.SendFile(stream);
+            ScanCode scanCode = new ScanCode();
+            Result rss = scanCode.SendFile(stream);
 
             return rss;
         }
@@ -281,16 +281,16 @@ namespace WcfSolvalioLibrary
             }
             else
             {
-                Encryption.Keys.Key bk = new Encryption.Keys.Key();
-                string mDatA = bk.Decryption(256, app);
-                string mDatT = bk.Decryption(128, para);
-                string pin = bk.Decryption(256, data);
-                if (Utilities.CheckSum(mDatA, Utilities.getInteger(mDatT)))
+                Encryption.Keys.Key key = new Encryption.Keys.Key();
+                string cellno = key.Decryption(256, app);
+                string sum = key.Decryption(128, para);
+                string pin = key.Decryption(256, data);
+                if (Utilities.CheckSum(cellno, Utilities.getInteger(sum)))
                 {
                     //Check Solvalio User
                     string mErr = null;
                     DataProMs dpros = new DataProMs();
-                    mErr =  dpros.GetUserInfo(mDatA, out DataTable dtu);
+                    mErr =  dpros.GetUserInfo(cellno, out DataTable dtu);
                     if (mErr != null)
                     {
                         rss.Title = "Error";
@@ -345,16 +345,16 @@ namespace WcfSolvalioLibrary
             }
             else
             {
-                Encryption.Keys.Key bk = new Encryption.Keys.Key();
-                string mDatA = bk.Decryption(256, app);
-                string mDatT = bk.Decryption(128, para);
-                string pin = bk.Decryption(256, data);
-                if (Utilities.CheckSum(mDatA, Utilities.getInteger(mDatT)))
+                Encryption.Keys.Key key = new Encryption.Keys.Key();
+                string cellno = key.Decryption(256, app);
+                string sum = key.Decryption(128, para);
+                string pin = key.Decryption(256, data);
+                if (Utilities.CheckSum(cellno, Utilities.getInteger(sum)))
                 {
                     //Check Solvalio User
                     string mErr = null;
                     DataProMs dpros = new DataProMs();
-                    mErr =  dpros.GetUserInfo(mDatA, out DataTable dtu);
+                    mErr =  dpros.GetUserInfo(cellno, out DataTable dtu);
                     if (mErr != null)
                     {
                         rss.Title = "Error";
@@ -400,9 +400,9 @@ namespace WcfSolvalioLibrary
         [WebGet(UriTemplate = "GetBarCode?code={code}")]
         public System.IO.Stream GetBarCode(string code)
         {
-            ScanCode qr = new ScanCode();
+            ScanCode scanCode = new ScanCode();
             System.IO.MemoryStream stream = new System.IO.MemoryStream();
-            using (System.Drawing.Image bt = qr.GetBarCode(code))
+            using (System.Drawing.Image bt = scanCode.GetBarCode(code))
                 bt.Save(stream, System.Drawing.Imaging.ImageFormat.Tiff);//保存在内存流中。
             stream.Position = 0; //设置内存流中的位置
             if (WebOperationContext.Current != null)
@@ -423,13 +423,13 @@ namespace WcfSolvalioLibrary
             else
             {
                 WcfSolvalioLibrary.cryption.JsEncryptHelper jsEncrypt = new WcfSolvalioLibrary.cryption.JsEncryptHelper("", "");
-                string mDatA = jsEncrypt.Decrypt(phone);
-                string mDatT = jsEncrypt.Decrypt(user);
+                string cellno = jsEncrypt.Decrypt(phone);
+                string userName = jsEncrypt.Decrypt(user);
                 string pin = jsEncrypt.Decrypt(pswd);
                 //Check Solvalio User
                 string mErr = null;
                 DataProMs dpros = new DataProMs();
-                mErr = dpros.GetUserInfo(mDatA, mDatT, pin, out DataTable dtu);
+                mErr = dpros.GetUserInfo(cellno, userName, pin, out DataTable dtu);
                 if (mErr != null)
                 {
                     rss.Title = "Error";

@@ -66,8 +66,8 @@ namespace WcfSolvalioLibrary
                 string str1 = mCode.Substring(0, 8);
                 if (IsNumber(str1))
                 {
-                    string webchar = GetMod43(str1);
-                    if (webchar != mCode.Substring(8, 1))
+                    string checkChar = GetMod43(str1);
+                    if (checkChar != mCode.Substring(8, 1))
                     {
                         return false;
                     }
@@ -115,7 +115,7 @@ namespace WcfSolvalioLibrary
         //-----func for checking barcode string is correct or not
         private string GetMod43(string data)
         {
-            string webchar = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
+            string table = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%";
             int sum = 0;
             int i = 0;
             for (i = 0; i < data.Length; i++)
@@ -123,7 +123,7 @@ namespace WcfSolvalioLibrary
                 sum += System.Convert.ToInt32(data.Substring(i, 1));
             }
             int mod = sum % 43;
-            string mCode = webchar.Substring(mod, 1);
+            string mCode = table.Substring(mod, 1);
             return mCode;
         }
 

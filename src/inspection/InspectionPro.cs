@@ -26,9 +26,9 @@ namespace WcfSolvalioLibrary.inspection
             rltObj = new Result();
 
             string strSql = "SELECT * FROM Brims.dbo.InspectionItem";
-            DataProMs mPro2 = new DataProMs();
+            DataProMs db = new DataProMs();
             DataTable dt;
-            string err = mPro2.GetData(DB_CONSTR, strSql, out dt);
+            string err = db.GetData(DB_CONSTR, strSql, out dt);
             if (err != null)
             {
                 rltObj.Title = "Error";

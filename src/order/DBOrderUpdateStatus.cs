@@ -19,18 +19,18 @@ namespace WcfSolvalioLibrary.order
         private void GetOrderUpdateObjList(List<string> listStr, List<OrderUpdateObj> listObj, List<string> err_list)
         {
             string[] value1_list;
-            int flag;
-            int flag1;
+            int crlfIndex;
+            int lfIndex;
             foreach (string str in listStr)
             {
                 // seq string: nStr1;nStr2;..., is a big string with '\r\n'
-                flag = str.IndexOf("\r\n");
-                flag1 = str.IndexOf("\n");
-                if (flag > 0)
+                crlfIndex = str.IndexOf("\r\n");
+                lfIndex = str.IndexOf("\n");
+                if (crlfIndex > 0)
                 {
                     value1_list = Regex.Split(str, "\r\n"); // for title
                 }
-                else if (flag1 > 0)
+                else if (lfIndex > 0)
                 {
                     value1_list = Regex.Split(str, "\n"); // for test case
                 }
@@ -308,17 +308,17 @@ namespace WcfSolvalioLibrary.order
             return strRet;
         }
 
-        public List<string> UpdateStatus(string str2)
+        public List<string> UpdateStatus(string data)
         {
             List<string> err_list = new List<string>();
-            this.SaveStatusProcess(str2, err_list);
+            this.SaveStatusProcess(data, err_list);
             return err_list;
         }
 
-        private void SaveStatusProcess(string str2, List<string> err_list)
+        private void SaveStatusProcess(string data, List<string> err_list)
         {
             List<string> list = new List<string>();
-            list.Add(str2);
+            list.Add(data);
 
             //---- Step 4 :convert string to list 
             List<OrderUpdateObj> order_list = new List<OrderUpdateObj>();
@@ -337,18 +337,18 @@ namespace WcfSolvalioLibrary.order
             }
         }
 
-        public List<string> UpdateStatusTogether(string str2)
+        public List<string> UpdateStatusTogether(string data)
         {
             List<string> err_list = new List<string>();
-            this.SaveStatusProcessTogether(str2, err_list);
+            this.SaveStatusProcessTogether(data, err_list);
             return err_list;
         }
 
-        private void SaveStatusProcessTogether(string str2, List<string> err_list)
+        private void SaveStatusProcessTogether(string data, List<string> err_list)
         {
             List<string> list = new List<string>();
 
-            this.ParserUpdateStatusTogether(list, str2, err_list);
+            this.ParserUpdateStatusTogether(list, data, err_list);
             if (err_list.Count > 0)
                 return;
 
@@ -369,13 +369,13 @@ namespace WcfSolvalioLibrary.order
             }
         }
 
-        private void ParserUpdateStatusTogether(List<string> listStr, string str2, List<string> err_list)
+        private void ParserUpdateStatusTogether(List<string> listStr, string data, List<string> err_list)
         {
             try
             {
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.LoadXml("<?xml version=\"1.0\" encoding=\"UTF-8\"?><solvalio>" + str2 + "</solvalio>");
+                doc.LoadXml("<?xml version=\"1.0\" encoding=\"UTF-8\"?><solvalio>" + data + "</solvalio>");
                 XmlElement root = doc.DocumentElement;
                 XmlNodeList nodeList = root.GetElementsByTagName("ordst");
                 string strOrdSt;

@@ -370,10 +370,10 @@ namespace WcfSolvalioLibrary.order
                 {
                     long osiId = System.Convert.ToInt64(dr["OSI_ID"].ToString());
                     string osiTag = dr["OSI_Tag"].ToString().TrimEnd();
-                    OrderSubmitItemObj obijObj = new OrderSubmitItemObj();
-                    obijObj.osiId = osiId;
-                    obijObj.osiTag = osiTag;
-                    osiList.Add(obijObj);
+                    OrderSubmitItemObj osiObj = new OrderSubmitItemObj();
+                    osiObj.osiId = osiId;
+                    osiObj.osiTag = osiTag;
+                    osiList.Add(osiObj);
                 }
             }
 

@@ -16,18 +16,18 @@ namespace WcfSolvalioLibrary.order
 
         public List<string> Uoload(string data1)
         {
-            DBOrderUpdateStatus ss = new DBOrderUpdateStatus(userObj);
+            DBOrderUpdateStatus updateStatus = new DBOrderUpdateStatus(userObj);
 
-            List<string> rRet = ss.UpdateStatus(data1);
+            List<string> rRet = updateStatus.UpdateStatus(data1);
             
             return rRet;
         }
 
         public List<string> UoloadAll(string data1)
         {
-            DBOrderUpdateStatus ss = new DBOrderUpdateStatus(userObj);
+            DBOrderUpdateStatus updateStatus = new DBOrderUpdateStatus(userObj);
 
-            List<string> rRet = ss.UpdateStatusTogether(data1);
+            List<string> rRet = updateStatus.UpdateStatusTogether(data1);
 
             return rRet;
         }

@@ -28,9 +28,9 @@ namespace WcfSolvalioLibrary.ordersubmit
             DataSql mSql = new DataSql();
             string sql = mSql.GetOrdSubmitItemSql(Pin);
 
-            DataProMs DbProcessObj = new DataProMs();
+            DataProMs db = new DataProMs();
             DataTable dt;
-            string err = DbProcessObj.GetData(
+            string err = db.GetData(
                 Constant.db_con, sql, out dt);
             if (err != null)
             {

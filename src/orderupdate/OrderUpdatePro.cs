@@ -65,7 +65,7 @@ namespace WcfSolvalioLibrary.orderupdate
                         {
                             long lng = Convert.ToInt64(str);
 
-                            string sql = GetOrdGetQL(lng, dtToday);
+                            string sql = GetOrdGetSQL(lng, dtToday);
 
                             OdbcCommand cmd = null;
                             try
@@ -97,7 +97,7 @@ namespace WcfSolvalioLibrary.orderupdate
             return sError;
         }
 
-        private string GetOrdGetQL(long lng_id, DateTime dt_get)
+        private string GetOrdGetSQL(long lng_id, DateTime dt_get)
         {
             StringBuilder sbSql = new StringBuilder();
             sbSql.Append("INSERT INTO Brims.dbo.OrderGetTime VALUES ('");

@@ -114,8 +114,8 @@ namespace WcfSolvalioLibrary.samsara
             
             sql = "SELECT * FROM Brims.dbo.SamsaraInfo WHERE Company='" + SqlText(company) + "' AND [Order]='" + SqlText(order) + "'";
 
-                 DataProMs DbProcessObj = new DataProMs();
-                 mErr = DbProcessObj.GetData(
+                 DataProMs db = new DataProMs();
+                 mErr = db.GetData(
                         WcfSolvalioLibrary.order.Constant.db_con, sql, out dt);
             return mErr;
         }
@@ -127,8 +127,8 @@ namespace WcfSolvalioLibrary.samsara
             
             sql = "UPDATE Brims.dbo.SamsaraInfo SET Sent=1 WHERE Company='" + SqlText(mInfo.Company) + "' AND [Order]='" + SqlText(mInfo.Order) + "'";
 
-                DataProMs DbProcessObj = new DataProMs();
-                 mErr = DbProcessObj.SetData(
+                DataProMs db = new DataProMs();
+                 mErr = db.SetData(
                         WcfSolvalioLibrary.order.Constant.db_con, sql);
             return mErr;
         }

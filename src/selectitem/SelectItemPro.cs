@@ -20,8 +20,8 @@ namespace WcfSolvalioLibrary.selectitem
             }
             else
             {
-                Key bk = new Key();
-                string mData = bk.Decryption(256, data);
+                Key key = new Key();
+                string mData = key.Decryption(256, data);
                 //Check Solvalio User
                 string mErr = null;
                 DataProMs db = new DataProMs();
@@ -57,8 +57,8 @@ namespace WcfSolvalioLibrary.selectitem
             }
             string mySql = "SELECT Data_Nm, Name_En,Name_Fr FROM Brims.dbo.SelectItemMng WHERE List_Id=" + listId;
 
-            DataProMs sHaulLinkData = new DataProMs();
-            string mErr = sHaulLinkData.GetData(WcfSolvalioLibrary.order.Constant.db_con, mySql, out DataTable dt);
+            DataProMs db = new DataProMs();
+            string mErr = db.GetData(WcfSolvalioLibrary.order.Constant.db_con, mySql, out DataTable dt);
             if (mErr != null)
             {
                 rss.Title = "Error";

@@ -39,8 +39,8 @@ namespace WcfSolvalioLibrary.shortmsg
             string ret = "OK";
             aphone = "0";
             rid = "0";
-            var ss = new Encryption.Keys.Key();
-            string mData = ss.Decryption(512, code);
+            var key = new Encryption.Keys.Key();
+            string mData = key.Decryption(512, code);
             if (mData.IndexOf(",") == -1)
             {
                 ret = "Error: wrong code";
@@ -93,8 +93,8 @@ namespace WcfSolvalioLibrary.shortmsg
             string queryString = "SELECT NoticeType, NoticeInfo FROM Brims.dbo.SmsRecord WHERE ID='" + (rid ?? "").Replace("'", "''") + "' AND Asset_ID='" + (aid ?? "").Replace("'", "''") + "' AND Asset_Phone='" + (aphone ?? "").Replace("'", "''") + "'";
             string mErr = null;
             DataTable dt;
-            DataProMs sHaulLinkData = new DataProMs();
-            mErr = sHaulLinkData.GetData(WcfSolvalioLibrary.order.Constant.db_con, queryString, out dt);
+            DataProMs db = new DataProMs();
+            mErr = db.GetData(WcfSolvalioLibrary.order.Constant.db_con, queryString, out dt);
             if (mErr != null)
             {
                 rss = new Result();
@@ -130,8 +130,8 @@ namespace WcfSolvalioLibrary.shortmsg
             if (info.Length > 50) NoticeStatus = info.Substring(0, 50);
             string sql = "UPDATE Brims.dbo.SmsRecord SET NoticeStatus='" + NoticeStatus.Replace("'", "''") + "', UpdateDate='" + dateStr + "' WHERE ID='" + (rid ?? "").Replace("'", "''") + "'";
 
-            DataProMs sHaulLinkData = new DataProMs();
-            sHaulLinkData.SetData(WcfSolvalioLibrary.order.Constant.db_con, sql);
+            DataProMs db = new DataProMs();
+            db.SetData(WcfSolvalioLibrary.order.Constant.db_con, sql);
         }
     }
 

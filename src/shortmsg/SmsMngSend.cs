@@ -62,9 +62,9 @@ namespace WcfSolvalioLibrary.shortmsg
             string err = null;
 
             string strSql = "SELECT Url, Email, Body FROM Brims.dbo.ShortMessageMng WHERE ID=" + Utilities.getLong(para);
-            DataProMs mPro2 = new DataProMs();
+            DataProMs db = new DataProMs();
             System.Data.DataTable dt;
-            err = mPro2.GetData(DB_CONSTR, strSql, out dt);
+            err = db.GetData(DB_CONSTR, strSql, out dt);
             if (err != null)
                 return err;
 
